@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
+using Translation = Dialogue.DialogueTranslation;
 
 /// <summary>
 /// Kept across scene loads. Its inspector buttons edit dialogue, gacha, activity and price data in

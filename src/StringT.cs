@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using Translation = Dialogue.DialogueTranslation;
 
 [Serializable]
 public class StringT
