@@ -163,8 +163,15 @@ namespace UnityEngine
         {
             for (Type t = from.GetType(); t != null && !EngineBases.Contains(t); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    f.SetValue(to, CopyValue(f.GetValue(from), map));
+                    if (Serialized(f)) f.SetValue(to, CopyValue(f.GetValue(from), map));
             if (from is Behaviour b) ((Behaviour)to).enabledField = b.enabledField;
+        }
+
+        /// <summary>What Unity copies: serialized fields (engine components keep their own state too).</summary>
+        static bool Serialized(FieldInfo f)
+        {
+            if (f.IsInitOnly || f.IsNotSerialized) return false;
+            return f.IsPublic || f.DeclaringType.Assembly == typeof(Object).Assembly || f.GetCustomAttribute<SerializeField>() != null;
         }
 
         static object CopyValue(object value, Dictionary<object, object> map)

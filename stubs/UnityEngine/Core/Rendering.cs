@@ -23,7 +23,7 @@ namespace UnityEngine
         public readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         /// <summary>Every trigger set, in order (what the clip would have played).</summary>
         public readonly List<string> triggers = new List<string>();
-        readonly List<ClipEvent> clipEvents = new List<ClipEvent>();
+        List<ClipEvent> clipEvents = new List<ClipEvent>();
         readonly List<KeyValuePair<float, Action>> due = new List<KeyValuePair<float, Action>>();
         bool entered;
 
