@@ -604,8 +604,8 @@ namespace Host
             GameObject timer = UI("Timer", bar.transform, 0, 30, 300, 60, typeof(Text), typeof(JuicedText), typeof(BrunoMikoski.TextJuicer.Effects.YModifier));
             timer.GetComponent<Text>().raycastTarget = false;
             farm.carrotTimer = timer.GetComponent<JuicedText>();
-            farm.starsGroup = bar.GetComponent<CanvasGroup>();
-            farm.stars = Enumerable.Range(0, 5).Select(i => Picture("Star" + i, bar.transform, -100 + 50 * i, -30, 40, 40)).ToArray();
+            farm.starsGroup = UI("Stars", bar.transform, 0, -30, 300, 40, typeof(CanvasGroup)).GetComponent<CanvasGroup>();
+            farm.stars = Enumerable.Range(0, 5).Select(i => Picture("Star" + i, farm.starsGroup.transform, -100 + 50 * i, 0, 40, 40)).ToArray();
             GameObject hint = Picture("TapHint", bar.transform, 0, 90, 60, 60).gameObject;
             hint.SetActive(false);
             var timed = bar.GetComponent<TimedWorldItemEvent>();
@@ -620,7 +620,7 @@ namespace Host
             GameObject system = Make("FertiliserSystem", world, typeof(FertiliserSystem));
             var fertiliser = system.GetComponent<FertiliserSystem>();
             gm.fertiliserSystem = fertiliser;
-            fertiliser.bag = World("FertiliserBag", world, 6.5f, -3.2f, typeof(SpriteRenderer), typeof(BoxCollider2D));
+            fertiliser.bag = World("FertiliserBag", world, 5.3f, -3.2f, typeof(SpriteRenderer), typeof(BoxCollider2D));
             fertiliser.bag.tag = "fertiliser";
             fertiliser.count = Label("FertiliserCount", canvas, 300, -500, "0", 100, 60);
             Animator anim = farmObject.GetComponent<Animator>();
@@ -628,6 +628,7 @@ namespace Host
             var clip = farmObject.GetComponent<TsukiFertilise>();
             anim.AddClipEvent("Fertilise", null, 0.3f, clip.FocusOnCarrot);
             anim.AddClipEvent("Fertilise", null, 1.5f, clip.Fertilise);
+            anim.AddClipEvent("Fertilise", null, 1.5f, () => farm.starsGroup.alpha = 1);
         }
 
         // ---------------------------------------------------------------- activities
