@@ -503,6 +503,8 @@ namespace Host
             gm._items = Items();
             CameraManager camera = gm.cameraManager;
             camera.borders = Places.Select(p => new CameraManager.LocationBorders { subLocation = p.Key, minX = p.Value.min, maxX = p.Value.max }).ToArray();
+            // Inside a train the camera is pinned at the carriage's centre.
+            for (int i = 0; i < camera.borders.Length; i++) if (camera.borders[i].subLocation.ToString().EndsWith("TrainIn") || camera.borders[i].subLocation.ToString().EndsWith("TrainOut")) { camera.borders[i].fixedPosition = true; camera.borders[i].minX = Centre(camera.borders[i].subLocation); }
 
             // Sky and lights
             gm.skySprites = new[] { Sprite("sky-day"), Sprite("sky-night"), Sprite("purple-day"), Sprite("purple-night") };
@@ -561,6 +563,7 @@ namespace Host
             music._MusicSource = audio.GetComponent<AudioSource>();
             string[] tracks = { "village-theme", "cubicle-hotel", "city-hub", "city-theme", "lake", "sfx-pop", "night", "train", "grand-hotel" };
             music._sounds = tracks.Select(t => new AudioManager.Sound { title = t, clip = new AudioClip { name = t }, volume = 1, pitch = 1 }).ToArray();
+            ui.menuTab.onClick.AddPersistentCall(music, "SfxPlay");
 
             // Share card
             GameObject share = Make("ShareManager", null, typeof(ShareManager));
@@ -815,9 +818,10 @@ namespace Host
             ShopUIPage cityShop = pages.OfType<ShopUIPage>().First(p => p.name == "City Shop");
             var clerk = Talk(Type_.casual, Band.All, new[] { "Clerk: Looking for something?" }, "Show me", "Just looking");
             clerk.endDialogueYesEvent.AddPersistentCall(cityShop, "OpenDelay");
-            Dialogue clerkNpc = Npc("Clerk", activityObjects[131].transform, -2, false, Talk(Type_.casual, Band.Stranger, new[] { "Clerk: Welcome to the mall!" }), clerk);
+            Dialogue clerkNpc = Npc("Clerk", activityObjects[131].transform, -2, true, Talk(Type_.casual, Band.Stranger, new[] { "Clerk: Welcome to the mall!" }), clerk);
             var item = clerkNpc.gameObject.AddComponent<ItemSleepModifier>();
             item.itemsRequired = new int[0];
+            clerkNpc.GetComponent<CubicleSleepTime>().modifiers = new SleepTimeModifier[] { item };
             ShopUIPage kiosk = pages.OfType<ShopUIPage>().First(p => p.name == "Station Kiosk");
             var kioskTalk = Talk(Type_.casual, Band.All, new[] { "Keeper: Snacks for the trip?" }, "Yes", "No");
             kioskTalk.endDialogueYesEvent.AddPersistentCall(kiosk, "OpenDelay");
