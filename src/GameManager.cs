@@ -358,6 +358,7 @@ public class GameManager : MonoBehaviour {
                 AnalyticsEvent.Custom("load_fail", null);
                 if (File.Exists(Application.persistentDataPath + "/tsuki.carrot")) {
                     AnalyticsEvent.Custom("load_backup", null);
+                    file.Close();
                     LoadGame(startLoad, true);
                     return;
                 }

@@ -230,7 +230,8 @@ namespace UnityEngine
             }
         }
 
-        public static void Quit() { SendToAll("OnApplicationQuit"); }
+        /// <summary>A phone app quits from the background: focus and pause go first, as on the device.</summary>
+        public static void Quit() { SetPaused(true); SendToAll("OnApplicationQuit"); }
 
         /// <summary>Tests: drops every object, coroutine and pending load, and resets time and input.</summary>
         public static void ResetAll()
