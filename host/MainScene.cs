@@ -431,10 +431,11 @@ namespace Host
             diary.notification.transform.SetParent(canvas, false);
             diary.notification.SetActive(false);
 
-            GameObject popup = UI("DiaryPopUp", canvas, 0, 0, 900, 1100, typeof(Image), typeof(Animator));
+            GameObject popup = UI("DiaryPopUp", canvas, 0, 0, 900, 1100, typeof(Image));
             popup.GetComponent<Image>().raycastTarget = true;
             diary.DiaryPopUp = popup;
-            diary.DiaryPopUpController = popup.GetComponent<Animator>();
+            // The popup's animator sits on an always-active holder: an inactive object's animator plays no clip.
+            diary.DiaryPopUpController = UI("DiaryPopUpAnimator", canvas, 0, 0, 10, 10, typeof(Animator)).GetComponent<Animator>();
             diary.DiaryPopUpController.AddClipEvent("PopIn", null, 0f, () => popup.SetActive(true));
             diary.DiaryPopUpController.AddClipEvent("PopOut", null, 0.3f, () => popup.SetActive(false));
             diary.PopUpIcon = Picture("Photo", popup.transform, 0, 250, 500, 400);

@@ -124,6 +124,7 @@ public class DiaryPage : UIPage
         GameManager.instance._save.diarySaves.Add(new DiarySave
         {
             diaryNumber = diaryNum,
+            activityNumber = _diary[diaryNum].activityNumber,
             dateAchieved = GameManager.CurrentTime,
             triggered = false
         });
