@@ -228,7 +228,7 @@ public class WorldTests
     public void J11_Camera()
     {
         using var game = Player(10);
-        game.Do("click Canvas/Travel/ToTown", "wait 2");
+        game.Do("click Canvas/Travel/ToTown", "wait 2", "click Canvas/DiaryPopUp/Close", "wait 1");
         float start = CamX;
         game.Do("drag 700 960 500 960", "wait 1");
         Assert.True(CamX > start);
