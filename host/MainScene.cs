@@ -216,12 +216,34 @@ namespace Host
                 if (i < 2) item.reward.AddPersistentCall(gm, "AddCarrots", i == 0 ? 1000 : 5000);
                 else item.reward.AddListener(() => { gm._save.fertiliser += 3; gm.fertiliserSystem.UpdateFertiliser(); });
             }
-            var pager = UI("Pages", cash.transform, 0, -500, 800, 200, typeof(SnappingScrollRect)).GetComponent<SnappingScrollRect>();
+            var pager = UI("Pages", cash.transform, 0, -500, 800, 200, typeof(Image), typeof(SnappingScrollRect)).GetComponent<SnappingScrollRect>();
+            pager.autoSnapOffset = true;
+            pager.GetComponent<Image>().raycastTarget = true;
+            ui.coinsBtn.onClick.AddPersistentCall(pager, "FirstPage");
             pager.content = (RectTransform)UI("Content", pager.transform, 0, 0, 2400, 200).transform;
             pager.xSnapOffset = 800;
             for (int i = 0; i < 3; i++) UI("Offer" + i, pager.content, -800 + 800 * i, 0, 800, 200);
             pager.buttonPrev = Button("Prev", cash.transform, -450, -500, pager.PrevPage, "<", 80, 100);
             pager.buttonRight = Button("Next", cash.transform, 450, -500, pager.NextPage, ">", 80, 100);
+
+            // Juiced banners, one text effect each
+            GameObject banners = UI("Banners", cash.transform, 0, 620, 1080, 100);
+            var effects = new (Type type, string field, object value)[]
+            {
+                (typeof(BrunoMikoski.TextJuicer.Effects.ColorModifier), "colors", new[] { new Color(1, 0, 0), new Color(0, 1, 0), new Color(0, 0, 1) }),
+                (typeof(BrunoMikoski.TextJuicer.Effects.CylinderModifier), "radius", 100f),
+                (typeof(BrunoMikoski.TextJuicer.Effects.GlitchModifier), "forceCurve", Curve(0, 1, 1, 0)),
+                (typeof(BrunoMikoski.TextJuicer.Effects.ScaleModifier), "curve", Curve(0, 0, 1, 1)),
+                (typeof(BrunoMikoski.TextJuicer.Effects.TrueScaleModifier), "curve", Curve(0, 0, 1, 1)),
+                (typeof(BrunoMikoski.TextJuicer.Effects.XModifier), "curve", Curve(0, 2, 1, 1)),
+            };
+            foreach (var (type, field, value) in effects)
+            {
+                Text banner = Label(type.Name.Replace("Modifier", ""), banners.transform, 0, 0, "Sale!", 200, 60);
+                banner.gameObject.AddComponent<JuicedText>();
+                Set(banner.gameObject.AddComponent(type), field, value);
+            }
+            Set(banners.transform.Find("Color").GetComponent<BrunoMikoski.TextJuicer.Effects.ColorModifier>(), "curve", Curve(0, 0, 1, 1));
         }
 
         InventorySlot SlotPrefab(string name)
@@ -389,10 +411,12 @@ namespace Host
             gm.helpButton = UI("HelpButton", canvas, 460, 760, 100, 100, typeof(Image), typeof(Button), typeof(HelpButton)).GetComponent<HelpButton>();
             gm.helpButton.icon = gm.helpButton.GetComponent<Image>();
             gm.helpButton.glow = Picture("Glow", gm.helpButton.transform, 0, 0, 120, 120);
+            gm.helpButton.glowing = true;
             gm.helpButton.GetComponent<Button>().onClick.AddPersistentCall(page, "Open");
 
             InfoPopup info = Page<InfoPopup>("Info");
             info.group = info.gameObject.AddComponent<CanvasGroup>();
+            info.group.interactable = false;
             info.titleText = Label("InfoTitle", info.transform, 0, 300, "");
             info.descText = Label("InfoText", info.transform, 0, 0, "", 900, 400);
             Button("Close", info.transform, 0, -400, info.Close, "OK");
@@ -685,7 +709,7 @@ namespace Host
             World("Zzz", activityObjects[0].transform, 0.3f, -2, typeof(SpriteRenderer), typeof(lerpUp));
             var bow = World("Bow", activityObjects[4].transform, 0, -3, typeof(Animator), typeof(SummonArrow));
             var summon = bow.GetComponent<SummonArrow>();
-            summon.x = Centre(SubLocation.MushroomVillage_Kyudo) - 4;
+            summon.x = Centre(SubLocation.MushroomVillage_Kyudo) + 1;
             summon.y = -2.5f;
             GameObject arrow = Make("Arrow", null, typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(Arrow)).AsPrefab();
             arrow.GetComponent<Arrow>().rgbd = arrow.GetComponent<Rigidbody2D>();
@@ -724,6 +748,7 @@ namespace Host
                 yes = yes == null ? None() : L(yes), no = no == null ? None() : L(no),
                 yesResponse = new[] { L("Yay!") }, noResponse = new[] { L("Oh, alright.") }, yesButNoResponse = new[] { L("Hmm, you don't have what it takes.") },
                 endDialogueEvent = new UnityEvent(), endDialogueYesEvent = new UnityEvent(), endDialogueNoEvent = new UnityEvent(), endDialogueYesButNoEvent = new UnityEvent(),
+                _sentencesFront = intro, yesDialogue = yes ?? "", NoDialogue = no ?? "", _yesSentencesBack = new[] { "Yay!" }, _noSentencesBack = new[] { "Oh, alright." }, _yesbutNoSentencesBack = new[] { "Hmm, you don't have what it takes." },
             };
         }
 

@@ -90,9 +90,20 @@ namespace Host
         void Drag(float x1, float y1, float x2, float y2)
         {
             const int frames = 30;
+            // A drag that starts on the UI goes to the drag handler there (a ScrollRect), as the EventSystem sends it.
+            var data = new PointerEventData(EventSystem.current) { position = new Vector2(x1, y1) };
+            var hits = new List<RaycastResult>();
+            EventSystem.current.RaycastAll(data, hits);
+            GameObject handler = hits.Count > 0 ? ExecuteEvents.GetEventHandler<IDragHandler>(hits[0].gameObject) : null;
+            ExecuteEvents.Execute(handler, data, ExecuteEvents.beginDragHandler);
             for (int i = 0; i <= frames; i++)
-                Press(Vector2.Lerp(new Vector2(x1, y1), new Vector2(x2, y2), i / (float)frames), true);
+            {
+                data.position = Vector2.Lerp(new Vector2(x1, y1), new Vector2(x2, y2), i / (float)frames);
+                Press(data.position, true);
+                ExecuteEvents.Execute(handler, data, ExecuteEvents.dragHandler);
+            }
             Press(new Vector2(x2, y2), false);
+            ExecuteEvents.Execute(handler, data, ExecuteEvents.endDragHandler);
         }
 
         static T Control<T>(string path) where T : Selectable
@@ -160,7 +171,9 @@ namespace Host
             if (go == null) { Say("no object at " + path); return; }
             foreach (Component c in go.GetComponents<Component>())
             {
-                MethodInfo m = c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+                MethodInfo m = null;
+                for (Type t = c.GetType(); t != null && m == null; t = t.BaseType)
+                    m = t.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
                 if (m == null) continue;
                 bool inspector = m.GetCustomAttributes().Any(a => a.GetType().Name == "ButtonAttribute") || method == "Reset" || method == "OnValidate";
                 if (!inspector) { Say(method + " is not an inspector button of " + c.GetType().Name); return; }
