@@ -261,6 +261,11 @@ namespace Host
             menu.openBag = Sprite("bag-open");
             menu.closedBag = Sprite("bag-closed");
             ui.itemsBtn.onClick.AddPersistentCall(menu, "ToggleItems");
+            var fishCount = Label("FishCount", menu.itemsMenu.transform, 400, 350, "", 120, 60).gameObject.AddComponent<ItemNumberDisplay>();
+            fishCount.textComponent = fishCount.GetComponent<Text>();
+            fishCount.itemNumber = 16;
+            fishCount.zeroColor = Color.gray;
+            fishCount.normalColor = Color.white;
         }
 
         void BuildShops()
@@ -744,7 +749,7 @@ namespace Host
                 sleep.retryMinutes = 60;
                 sleep.modifiers = new SleepTimeModifier[0];
             }
-            characters.Add(new GameManager.Characters { name = name, bffLine = Talk(Type_.casual, Band.BestFriendForever, new[] { name + ": You are my best friend forever!" }) });
+            characters.Add(new GameManager.Characters { name = name, _lastTalk = true, bffLine = Talk(Type_.casual, Band.BestFriendForever, new[] { name + ": You are my best friend forever!" }) });
             return d;
         }
 
@@ -775,7 +780,9 @@ namespace Host
             var shopTalk = Talk(Type_.casual, Band.All, new[] { "Yori: Want to see what's in stock?" }, "Yes please", "Not now");
             shopTalk.endDialogueYesEvent.AddPersistentCall(yoriShop, "OpenDelay");
             var yoriStranger = Talk(Type_.casual, Band.Stranger, new[] { "Yori: Welcome to my shop!" });
-            Dialogue yori = Npc("Yori", activityObjects[21].transform, -3, false, welcomeDay, welcomeNight, inShop, done, shopTalk, yoriStranger);
+            foreach (var t in new[] { welcomeDay, welcomeNight, inShop, done }) t._friendsCatergory = Band.BestFriendForever; // by number only, never rolled
+            var yoriAgain = Talk(Type_.nonrollable, Band.All, new[] { "Yori: Back so soon?" });
+            Dialogue yori = Npc("Yori", activityObjects[21].transform, -3, false, welcomeDay, welcomeNight, inShop, done, shopTalk, yoriStranger, yoriAgain);
             gm.yoriTutorialDialogue = yori;
 
             // Kiki: a neighbour with every kind of talk.
@@ -815,13 +822,15 @@ namespace Host
             ShopUIPage cityShop = pages.OfType<ShopUIPage>().First(p => p.name == "City Shop");
             var clerk = Talk(Type_.casual, Band.All, new[] { "Clerk: Looking for something?" }, "Show me", "Just looking");
             clerk.endDialogueYesEvent.AddPersistentCall(cityShop, "OpenDelay");
-            Dialogue clerkNpc = Npc("Clerk", activityObjects[131].transform, -2, false, Talk(Type_.casual, Band.Stranger, new[] { "Clerk: Welcome to the mall!" }), clerk);
+            Dialogue clerkNpc = Npc("Clerk", activityObjects[131].transform, -2, false, Talk(Type_.casual, Band.Stranger, new[] { "Clerk: Welcome to the mall!" }), clerk,
+                Talk(Type_.nonrollable, Band.All, new[] { "Clerk: Anything else?" }));
             var item = clerkNpc.gameObject.AddComponent<ItemSleepModifier>();
             item.itemsRequired = new int[0];
             ShopUIPage kiosk = pages.OfType<ShopUIPage>().First(p => p.name == "Station Kiosk");
             var kioskTalk = Talk(Type_.casual, Band.All, new[] { "Keeper: Snacks for the trip?" }, "Yes", "No");
             kioskTalk.endDialogueYesEvent.AddPersistentCall(kiosk, "OpenDelay");
-            Npc("Keeper", activityObjects[97].transform, 2, false, Talk(Type_.casual, Band.Stranger, new[] { "Keeper: Tickets, please!" }), kioskTalk);
+            Npc("Keeper", activityObjects[97].transform, 2, false, Talk(Type_.casual, Band.Stranger, new[] { "Keeper: Tickets, please!" }), kioskTalk,
+                Talk(Type_.nonrollable, Band.All, new[] { "Keeper: Mind the gap!" }));
             var special = activityObjects[123].AddComponent<SpecificDayModifier>();
         }
 

@@ -634,13 +634,6 @@ public class DialogueManager : MonoBehaviour
 
         }
 
-        // Nonrollable lines are dropped here in every case, so they can be reached only through
-        // the indexed InitiateConvo.
-        if (_line._dialogueTypes == Dialogue.Dialogues.DialogueTypes.nonrollable)
-        {        
-            return false;            
-        }
-
         return true;
     }
 
