@@ -83,8 +83,19 @@ namespace Host
                 if (go == null) { Say("nothing active is named " + rest); return; }
                 at = Screen.ScreenPoint(go);
             }
+            // A tap on a UI button presses it, as the EventSystem does; elsewhere the game reads the touch.
+            var hits = new List<RaycastResult>();
+            EventSystem.current.RaycastAll(new PointerEventData(EventSystem.current) { position = at }, hits);
+            Button button = hits.Count > 0 ? ExecuteEvents.GetEventHandler<IPointerDownHandler>(hits[0].gameObject)?.GetComponent<Button>() : null;
+            PressAndRelease(at, button != null && button.enabled && button.IsInteractable() ? button : null);
+        }
+
+        static void PressAndRelease(Vector2 at, Button button)
+        {
             Press(at, true);
-            Press(at, false);
+            Input.SetPointer(at, false);
+            if (button != null) button.onClick.Invoke();
+            PlayerLoop.Frame();
         }
 
         void Drag(float x1, float y1, float x2, float y2)
@@ -112,19 +123,14 @@ namespace Host
             if (go == null) { Say("no active object at " + path); return null; }
             T control = go.GetComponent<T>();
             if (control == null) { Say(path + " has no " + typeof(T).Name); return null; }
-            if (!control.IsInteractable()) { Say(path + " is not interactable"); return null; }
+            if (!control.enabled || !control.IsInteractable()) { Say(path + " is not interactable"); return null; }
             return control;
         }
 
         void Click(string path)
         {
             Button button = Control<Button>(path);
-            if (button == null) return;
-            Vector2 at = Screen.ScreenPoint(button.gameObject);
-            Press(at, true);
-            Input.SetPointer(at, false);
-            button.onClick.Invoke();
-            PlayerLoop.Frame();
+            if (button != null) PressAndRelease(Screen.ScreenPoint(button.gameObject), button);
         }
 
         void Hold(string path, float seconds)
