@@ -35,7 +35,7 @@ namespace UnityEngine.Advertisements
         public static void Initialize(string gameId, bool testMode)
         {
             initialized = true;
-            Console.WriteLine("[Ads] initialised (game " + gameId + (testMode ? ", test mode" : "") + ")");
+            UnityEngine.PlayerLoop.Log("[Ads] initialised (game " + gameId + (testMode ? ", test mode" : "") + ")");
         }
 
         public static bool IsReady(string placementId) => initialized && Ready;
@@ -45,7 +45,7 @@ namespace UnityEngine.Advertisements
             ShowResult result = IsReady(placementId) ? NextResult : ShowResult.Failed;
             if (result != ShowResult.Failed)
                 Shown.Add(placementId);
-            Console.WriteLine("[Ads] show " + placementId + ": " + result);
+            UnityEngine.PlayerLoop.Log("[Ads] show " + placementId + ": " + result);
             showOptions?.resultCallback?.Invoke(result);
         }
     }

@@ -60,7 +60,7 @@ namespace UnityEngine.Analytics
                     data[pair.Key] = pair.Value;
             var recorded = new Recorded { name = name, data = data };
             Events.Add(recorded);
-            System.Console.WriteLine("[Analytics] " + recorded);
+            UnityEngine.PlayerLoop.Log("[Analytics] " + recorded);
         }
     }
 }

@@ -24,19 +24,19 @@ public static class LocalNotification
         Scheduled.RemoveAll(n => n.id == id);
         var notification = new Notification { id = id, time = time, title = title, text = text };
         Scheduled.Add(notification);
-        Console.WriteLine("[Notification] scheduled " + notification);
+        UnityEngine.PlayerLoop.Log("[Notification] scheduled " + notification);
     }
 
     public static void CancelNotification(int id)
     {
         int removed = Scheduled.RemoveAll(n => n.id == id);
-        Console.WriteLine("[Notification] cancel #" + id + (removed > 0 ? "" : " (none scheduled)"));
+        UnityEngine.PlayerLoop.Log("[Notification] cancel #" + id + (removed > 0 ? "" : " (none scheduled)"));
     }
 
     public static void ClearNotifications()
     {
         DateTime now = UnbiasedTime.Instance.Now();
         int removed = Scheduled.RemoveAll(n => n.time <= now);
-        Console.WriteLine("[Notification] clear shown notifications (" + removed + " cleared)");
+        UnityEngine.PlayerLoop.Log("[Notification] clear shown notifications (" + removed + " cleared)");
     }
 }

@@ -47,6 +47,6 @@ public class NativeShare
             return;
         }
         Shared.Add(item);
-        System.Console.WriteLine("[Share] files: " + string.Join(", ", item.files) + " | subject: " + item.subject + " | text: " + item.text);
+        UnityEngine.PlayerLoop.Log("[Share] files: " + string.Join(", ", item.files) + " | subject: " + item.subject + " | text: " + item.text);
     }
 }
