@@ -832,12 +832,16 @@ namespace Host
             ad.carrotAmount = 50;
             var adFertiliser = Talk(Type_.adsRequest, Band.Acquaintance, new[] { "Kiki: Watch my show? I'll give you fertiliser." }, "Watch", "Skip");
             adFertiliser.fillFertiliser = true;
-            Npc("Kiki", activityObjects[21].transform, 3, true,
+            Dialogue kiki = Npc("Kiki", activityObjects[21].transform, 3, true,
                 Talk(Type_.casual, Band.Stranger, new[] { "Kiki: Oh! A new face. I'm Kiki." }),
                 Talk(Type_.casual, Band.Acquaintance, new[] { "Kiki: Nice weather, isn't it?" }, "It is!", "Not really"),
                 Talk(Type_.casual, Band.All, new[] { "Kiki: I love this town.", "Kiki: See you around!" }),
                 Talk(Type_.nonrollable, Band.All, new[] { "Kiki: We just talked, silly!" }),
                 ask, trade, money, gift, tea, ad, adFertiliser);
+            var festival = kiki.gameObject.AddComponent<SpecificDayModifier>();
+            festival.day = 1;
+            festival.month = 5;
+            kiki.GetComponent<CubicleSleepTime>().modifiers = new SleepTimeModifier[] { festival };
 
             // The racoon at night: scared off after a talk.
             var racoon = Npc("Racoon", activityObjects[23].transform, 2, true,
@@ -862,7 +866,6 @@ namespace Host
             kioskTalk.endDialogueYesEvent.AddPersistentCall(kiosk, "OpenDelay");
             Npc("Keeper", activityObjects[97].transform, 2, false, Talk(Type_.casual, Band.Stranger, new[] { "Keeper: Tickets, please!" }), kioskTalk,
                 Talk(Type_.nonrollable, Band.All, new[] { "Keeper: Mind the gap!" }));
-            var special = activityObjects[123].AddComponent<SpecificDayModifier>();
         }
 
         // ---------------------------------------------------------------- inspector tools
