@@ -653,7 +653,7 @@ namespace Host
             GameObject system = Make("FertiliserSystem", world, typeof(FertiliserSystem));
             var fertiliser = system.GetComponent<FertiliserSystem>();
             gm.fertiliserSystem = fertiliser;
-            fertiliser.bag = World("FertiliserBag", world, 5.3f, -3.2f, typeof(SpriteRenderer), typeof(BoxCollider2D));
+            fertiliser.bag = World("FertiliserBag", world, 4.6f, -3.2f, typeof(SpriteRenderer), typeof(BoxCollider2D));
             fertiliser.bag.tag = "fertiliser";
             fertiliser.count = Label("FertiliserCount", canvas, 300, -500, "0", 100, 60);
             Animator anim = farmObject.GetComponent<Animator>();
@@ -732,7 +732,7 @@ namespace Host
             // World items that offer an activity (the fishing spot, the picnic blanket)
             foreach (var (name, activity, place) in new[] { ("FishingSpot", 3, SubLocation.MushroomVillage_Home), ("PicnicBlanket", 6, SubLocation.MushroomVillage_Home) })
             {
-                GameObject spot = World(name, world, Centre(place) + (activity == 3 ? -6 : 8), -3, typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(UseItem));
+                GameObject spot = World(name, world, Centre(place) + (activity == 3 ? -2 : 8), -3, typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(UseItem));
                 spot.tag = "Item";
                 spot.GetComponent<UseItem>().activityNum = activity;
             }
@@ -812,7 +812,7 @@ namespace Host
             var yoriStranger = Talk(Type_.casual, Band.Stranger, new[] { "Yori: Welcome to my shop!" });
             foreach (var t in new[] { welcomeDay, welcomeNight, inShop, done }) t._friendsCatergory = Band.BestFriendForever; // by number only, never rolled
             var yoriAgain = Talk(Type_.nonrollable, Band.All, new[] { "Yori: Back so soon?" });
-            Dialogue yori = Npc("Yori", activityObjects[21].transform, -3, false, welcomeDay, welcomeNight, inShop, done, shopTalk, yoriStranger, yoriAgain);
+            Dialogue yori = Npc("Yori", activityObjects[21].transform, -2, false, welcomeDay, welcomeNight, inShop, done, shopTalk, yoriStranger, yoriAgain);
             gm.yoriTutorialDialogue = yori;
 
             // Kiki: a neighbour with every kind of talk.
@@ -832,7 +832,7 @@ namespace Host
             ad.carrotAmount = 50;
             var adFertiliser = Talk(Type_.adsRequest, Band.Acquaintance, new[] { "Kiki: Watch my show? I'll give you fertiliser." }, "Watch", "Skip");
             adFertiliser.fillFertiliser = true;
-            Dialogue kiki = Npc("Kiki", activityObjects[21].transform, 3, true,
+            Dialogue kiki = Npc("Kiki", activityObjects[21].transform, 2, true,
                 Talk(Type_.casual, Band.Stranger, new[] { "Kiki: Oh! A new face. I'm Kiki." }),
                 Talk(Type_.casual, Band.Acquaintance, new[] { "Kiki: Nice weather, isn't it?" }, "It is!", "Not really"),
                 Talk(Type_.casual, Band.All, new[] { "Kiki: I love this town.", "Kiki: See you around!" }),

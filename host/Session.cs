@@ -83,6 +83,11 @@ namespace Host
                 if (go == null) { Say("nothing active is named " + rest); return; }
                 at = Screen.ScreenPoint(go);
             }
+            if (at.x < 0 || at.x > UnityEngine.Screen.width || at.y < 0 || at.y > UnityEngine.Screen.height)
+            {
+                Say(rest + " is off screen");
+                return;
+            }
             // A tap on a UI button presses it, as the EventSystem does; elsewhere the game reads the touch.
             var hits = new List<RaycastResult>();
             EventSystem.current.RaycastAll(new PointerEventData(EventSystem.current) { position = at }, hits);
