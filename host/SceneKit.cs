@@ -92,16 +92,6 @@ namespace Host
             return target;
         }
 
-        public static object Get(object target, string field)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, Fields | BindingFlags.DeclaredOnly);
-                if (f != null) return f.GetValue(target);
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
-        }
-
         /// <summary>Gives every serialized field left null its empty value, as Unity's loader does.</summary>
         public static void FinishScene()
         {

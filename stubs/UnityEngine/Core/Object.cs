@@ -47,11 +47,6 @@ namespace UnityEngine
             if (obj) PlayerLoop.QueueDestroy(obj);
         }
 
-        public static void Destroy(Object obj, float delay)
-        {
-            Destroy(obj);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -123,7 +118,7 @@ namespace UnityEngine
             {
                 PlayerLoop.suspend--;
             }
-            PlayerLoop.Activate(copy);
+            PlayerLoop.RefreshHierarchy(copy);
             return original is GameObject ? (T)(Object)copy : (T)map[original];
         }
 

@@ -20,7 +20,6 @@ namespace UnityEngine
         internal static int suspend;
         internal static float fixedTime;
         public static bool Paused { get; private set; }
-        public static bool Building { get { return suspend > 0; } }
 
         /// <summary>Exceptions thrown by game code in a message or coroutine (logged, as Unity does).</summary>
         public static readonly List<Exception> Errors = new List<Exception>();
@@ -124,13 +123,6 @@ namespace UnityEngine
             if (suspend > 0) return;
             foreach (Component c in go.GetComponentsInChildren<Component>(true).OrderBy(c => c.order).ToList())
                 RefreshComponent(c);
-        }
-
-        /// <summary>Runs Awake/OnEnable on a built hierarchy (after a scene build or Instantiate).</summary>
-        public static void Activate(GameObject root)
-        {
-            if (suspend > 0) return;
-            RefreshHierarchy(root);
         }
 
         /// <summary>Builds objects without messages; the returned scope runs Awake/OnEnable in creation order when disposed.</summary>
