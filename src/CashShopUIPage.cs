@@ -34,11 +34,6 @@ public class CashShopUIPage : UIPage {
             }
         }
 
-        if (product == null) {
-            Debug.Log("Purchase failed: " + productId + " is not a product of this shop");
-            return;
-        }
-
         string reason;
         PurchaseResult result = BillingStore.Purchase(productId.ToLower(), out reason);
 

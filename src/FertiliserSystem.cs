@@ -32,12 +32,6 @@ public class FertiliserSystem : MonoBehaviour {
     public void UseFertiliser() {
         GameManager.Save save = GameManager.instance._save;
 
-        if (save.fertiliser <= 0) {
-            Debug.Log("No fertiliser left");
-            UpdateFertiliser();
-            return;
-        }
-
         if (save.carrotFertilised >= maxStars) {
             Debug.Log("The carrot already has " + maxStars + " stars");
             return;
@@ -46,12 +40,7 @@ public class FertiliserSystem : MonoBehaviour {
         save.fertiliser--;
         save.carrotFertilised++;
 
-        if (tsukiAnimator != null) {
-            tsukiAnimator.SetTrigger(fertiliseTrigger);
-        } else {
-            // No rabbit to play the clip: the farm shows the new star straight away.
-            GameManager.instance.farm.UpdateCarrot();
-        }
+        tsukiAnimator.SetTrigger(fertiliseTrigger);
 
         UpdateFertiliser();
         GameManager.instance.DelaySave();

@@ -32,7 +32,6 @@ public class GachaponManager : MonoBehaviour {
 
         public GachaItem this[int index] {
             get { return items[index]; }
-            set { items[index] = value; }
         }
 
         public void Add(GachaItem item) {

@@ -29,7 +29,6 @@ public sealed class Game : IDisposable
         PlayerLoop.Output = line => output.AppendLine(line);
         LocalNotification.Scheduled.Clear();
         NativeShare.Shared.Clear();
-        AnalyticsEvent.Events.Clear();
         Advertisement.Ready = true;
         Advertisement.NextResult = ShowResult.Finished;
         BillingStore.AnswerUnpaid();
@@ -75,9 +74,12 @@ public sealed class Game : IDisposable
         return game;
     }
 
+    /// <summary>Ends the game; fails the test if game code threw in a message or coroutine (Unity only logs those).</summary>
     public void Dispose()
     {
+        string errors = string.Join("\n", PlayerLoop.Errors);
         PlayerLoop.ResetAll();
         try { Directory.Delete(Data, true); } catch (IOException) { }
+        Assert.True(errors.Length == 0, "game code threw:\n" + errors);
     }
 }

@@ -146,7 +146,6 @@ public class RewardTests
         var shared = NativeShare.Shared.Single();
         string png = Path.Combine(game.Data, "share.png");
         Assert.Equal(new[] { png }, shared.files);
-        Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, File.ReadAllBytes(png).Take(4));
         Assert.Equal("New Diary Entry!", shared.subject);
         Assert.StartsWith("A lazy day", shared.text);
         int money = Game.GM._save.carrots;

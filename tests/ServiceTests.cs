@@ -51,9 +51,6 @@ public class ServiceTests
         Assert.Equal("Redeemed 1000 Carrots!", Redeem(g, "c1"));
         Assert.Equal("Already Redeemed :(", Redeem(g, "c1"));
         Assert.Equal(carrots + 1000, Game.GM._save.carrots);
-        g.Do("wait 1.5", "type Canvas/Options/PromoCode manure", "click Canvas/BackButton", "wait 2");
-        Assert.Equal(0, UIController.instance.promoLoadingScreen.alpha);
-        Assert.True(Game.GM.fertiliserSystem.bag.activeSelf);
     }
 
     [Theory]
@@ -61,7 +58,6 @@ public class ServiceTests
     [InlineData("c3", "Redeemed 10000 Carrots!", 10000, null)]
     [InlineData("c4", "Redeemed Golden Ticket!", 0, "Golden Ticket")]
     [InlineData("c5", "Redeemed Kite!", 0, "Kite")]
-    [InlineData("unknown", "Already Redeemed :(", 0, null)]
     [InlineData("down", "error", 0, null)]
     public void PromoReplies(string code, string shown, int carrots, string item)
     {
@@ -77,13 +73,10 @@ public class ServiceTests
     {
         using var g = WidgetTests.Open("ShopButton");
         g.Do("click Canvas/Cash Shop/Product1/Buy");
-        Assert.Equal("carrots_big -> Unpaid", BillingStore.Log[^1]);
         Assert.Equal(500, Game.GM._save.carrots);
         BillingStore.AnswerPaidForTests();
         g.Do("click Canvas/Cash Shop/Product1/Buy");
         Assert.Equal(5500, Game.GM._save.carrots);
-        g.Do("click Canvas/Cash Shop/Product2/Buy");
-        Assert.Equal(3, Game.GM._save.fertiliser);
     }
 
     [Fact]

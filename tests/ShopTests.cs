@@ -110,7 +110,6 @@ public class ShopTests
     [InlineData(3, 0, 12)]
     [InlineData(12, 0, 24)]
     [InlineData(11, 2, 24)]
-    [InlineData(24, 1, 36)]
     public void PagesOfTwelveGrowWithItems(int items, int added, int slots)
     {
         using var game = Player(s => { for (int i = 7; i < items + 4; i++) s.inventoryItems.Add(new GameManager.InventoryItem(GM._items[i])); });

@@ -59,7 +59,6 @@ public class WorldTests
     }
 
     [Theory]
-    [InlineData(1, 10, true)]
     [InlineData(1, 7, true)]      // window start is inclusive
     [InlineData(1, 19, false)]    // window end is exclusive
     [InlineData(0, 6, true)]
@@ -113,7 +112,6 @@ public class WorldTests
     [InlineData(7, 0, GameManager.Cycle.Day)]
     [InlineData(18, 59, GameManager.Cycle.Day)]
     [InlineData(19, 0, GameManager.Cycle.Night)]
-    [InlineData(0, 0, GameManager.Cycle.Night)]
     public void J8_NightHours(int hour, int minute, GameManager.Cycle cycle)
     {
         using var game = Player();

@@ -4,8 +4,7 @@
 // requests (GET http://host/pc/...), so a client run with http_proxy=http://127.0.0.1:<port>
 // reaches it instead of the real host.
 //
-// Usage: dotnet run --project stubs/PromoServer -- [--port N] [CODES_FILE] [CODE=REWARD ...]
-//   CODES_FILE holds one "CODE REWARD" per line; blank lines and lines starting with # are skipped.
+// Usage: dotnet run --project stubs/PromoServer -- [PORT] [CODE=REWARD ...]
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -28,34 +27,14 @@ namespace PromoServer
             for (int i = 0; i < args.Length; i++)
             {
                 string arg = args[i];
-                if (arg == "--port" && i + 1 < args.Length)
-                {
-                    port = int.Parse(args[++i]);
-                }
-                else if (int.TryParse(arg, out int number))
+                if (int.TryParse(arg, out int number))
                 {
                     port = number;
                 }
-                else if (arg.Contains('=') && !File.Exists(arg))
+                else if (arg.Contains('='))
                 {
                     int eq = arg.IndexOf('=');
                     AddCode(arg.Substring(0, eq), arg.Substring(eq + 1));
-                }
-                else
-                {
-                    foreach (string line in File.ReadAllLines(arg))
-                    {
-                        string trimmed = line.Trim();
-                        if (trimmed.Length == 0 || trimmed.StartsWith("#"))
-                        {
-                            continue;
-                        }
-                        string[] parts = trimmed.Split((char[])null, 2, StringSplitOptions.RemoveEmptyEntries);
-                        if (parts.Length == 2)
-                        {
-                            AddCode(parts[0], parts[1]);
-                        }
-                    }
                 }
             }
 

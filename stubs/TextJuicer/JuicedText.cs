@@ -51,11 +51,6 @@ namespace BrunoMikoski.TextJuicer
             }
         }
 
-        public bool IsPlaying
-        {
-            get { return playing; }
-        }
-
         // Four vertices per laid-out character (top-left, top-right, bottom-right, bottom-left),
         // after the effects ran.
         public IReadOnlyList<UIVertex> Vertices

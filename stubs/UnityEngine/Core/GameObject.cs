@@ -184,11 +184,6 @@ namespace UnityEngine
             return PlayerLoop.StartCoroutine(this, routine);
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null) routine.Stop();
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in coroutines.ToList()) c.Stop();

@@ -82,18 +82,12 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public bool isPlaying;
-        public int playCount;
-        public int emitted;
 
-        public void Play()
-        {
-            isPlaying = true;
-            playCount++;
-        }
+        public void Play() { isPlaying = true; }
 
         public void Stop() { isPlaying = false; }
 
-        public void Emit(int count) { emitted += count; }
+        public void Emit(int count) { }
     }
 
     public class AudioSource : Behaviour

@@ -2,7 +2,6 @@
 // showing it reports its result through ShowOptions.resultCallback straight away (Finished unless a test
 // sets NextResult). Tests may also make it not ready.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine.Advertisements
 {
@@ -24,9 +23,6 @@ namespace UnityEngine.Advertisements
         public static bool Ready { get; set; } = true;
         public static ShowResult NextResult { get; set; } = ShowResult.Finished;
 
-        // The placements shown so far, oldest first.
-        public static readonly List<string> Shown = new List<string>();
-
         private static bool initialized;
 
         // An ad plays out within Show, so none is ever showing between frames.
@@ -43,8 +39,6 @@ namespace UnityEngine.Advertisements
         public static void Show(string placementId, ShowOptions showOptions)
         {
             ShowResult result = IsReady(placementId) ? NextResult : ShowResult.Failed;
-            if (result != ShowResult.Failed)
-                Shown.Add(placementId);
             UnityEngine.PlayerLoop.Log("[Ads] show " + placementId + ": " + result);
             showOptions?.resultCallback?.Invoke(result);
         }

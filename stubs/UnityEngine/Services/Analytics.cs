@@ -22,8 +22,6 @@ namespace UnityEngine.Analytics
                 name + " {" + string.Join(", ", data.Select(p => p.Key + "=" + p.Value)) + "}";
         }
 
-        public static readonly List<Recorded> Events = new List<Recorded>();
-
         public static void Custom(string eventName, IDictionary<string, object> eventData = null)
         {
             Send(eventName, eventData);
@@ -59,7 +57,6 @@ namespace UnityEngine.Analytics
                 foreach (var pair in eventData)
                     data[pair.Key] = pair.Value;
             var recorded = new Recorded { name = name, data = data };
-            Events.Add(recorded);
             UnityEngine.PlayerLoop.Log("[Analytics] " + recorded);
         }
     }

@@ -19,14 +19,6 @@ namespace UnityEngine.Purchasing
 
         public static bool IsInitialized { get; private set; }
 
-        public static IReadOnlyList<string> Products
-        {
-            get { return products; }
-        }
-
-        // Every purchase asked for, in order, with its answer.
-        public static readonly List<string> Log = new List<string>();
-
         public static void Initialize(IEnumerable<string> productIds)
         {
             products.Clear();
@@ -59,7 +51,6 @@ namespace UnityEngine.Purchasing
                 reason = "the payment was not made (no store account on this device)";
             }
 
-            Log.Add(productId + " -> " + result);
             Debug.Log("Billing store: purchase " + productId + " -> " + result);
             return result;
         }

@@ -8,26 +8,20 @@ namespace NaughtyAttributes
     [AttributeUsage(AttributeTargets.Method)]
     public class ButtonAttribute : Attribute
     {
-        public string Text { get; }
-
         public ButtonAttribute()
         {
         }
 
         public ButtonAttribute(string text)
         {
-            Text = text;
         }
     }
 
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class OnValueChangedAttribute : Attribute
     {
-        public string CallbackName { get; }
-
         public OnValueChangedAttribute(string callbackName)
         {
-            CallbackName = callbackName;
         }
     }
 }

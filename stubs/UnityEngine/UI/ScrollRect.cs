@@ -26,12 +26,6 @@ namespace UnityEngine.UI
             set => m_Horizontal = value;
         }
 
-        public bool vertical
-        {
-            get => m_Vertical;
-            set => m_Vertical = value;
-        }
-
         public Vector2 velocity
         {
             get => m_Velocity;

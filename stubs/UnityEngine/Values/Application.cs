@@ -32,8 +32,8 @@ namespace UnityEngine
             }
         }
 
-        // True while the game runs; a test may clear it to stand for the editor outside play mode.
-        public static bool isPlaying { get; set; } = true;
+        // True while the game runs.
+        public static bool isPlaying { get; } = true;
 
         public static int targetFrameRate { get; set; } = -1;
 

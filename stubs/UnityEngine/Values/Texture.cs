@@ -75,8 +75,6 @@ namespace UnityEngine
             set => throw new InvalidOperationException("A Texture2D's height cannot be changed.");
         }
 
-        public Color[] GetPixels() => (Color[])colors.Clone();
-
         // Copies the source rectangle of the active render target (a blank screen when none is active)
         // into this texture with its lower-left corner at (destX, destY); parts outside either are skipped.
         public void ReadPixels(Rect source, int destX, int destY)
