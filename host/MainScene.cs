@@ -182,11 +182,11 @@ namespace Host
             ui.promoLoading.enabled = true;
         }
 
-        T Page<T>(string name) where T : UIPage
+        T Page<T>(string name, float y = 100, float h = 1500) where T : UIPage
         {
-            GameObject page = UI(name, canvas, 0, 100, 1080, 1500, typeof(Image), typeof(T));
+            GameObject page = UI(name, canvas, 0, y, 1080, h, typeof(Image), typeof(T));
             page.GetComponent<Image>().raycastTarget = true;
-            Label("Title", page.transform, 0, 680, name);
+            Label("Title", page.transform, 0, h / 2 - 70, name);
             var p = page.GetComponent<T>();
             pages.Add(p);
             return p;
@@ -251,10 +251,23 @@ namespace Host
             GameObject slot = UI(name, null, 0, 0, 200, 200, typeof(Image), typeof(Button), typeof(InventorySlot)).AsPrefab();
             var s = slot.GetComponent<InventorySlot>();
             slot.GetComponent<Button>().onClick.AddPersistentCall(s, "Open");
-            s.item = Picture("Icon", slot.transform, 0, 10, 150, 150);
+            slot.GetComponent<Image>().raycastTarget = false; // taps go to the icon, so an emptied slot takes none
+            s.item = Picture("Icon", slot.transform, 0, 10, 150, 150, true);
             s.quantityDisplay = UI("Quantity", slot.transform, 70, -70, 60, 60);
             s.quantity = Label("Count", s.quantityDisplay.transform, 0, 0, "", 60, 60);
             return s;
+        }
+
+        /// <summary>A w x h rect whose GridLayoutGroup lays its children in `rows` rows of cells
+        /// (w - 2 margin) / columns wide, row by row; children past rows x columns go on to the right.</summary>
+        GameObject Grid(string name, Transform parent, float w, float h, int columns, int rows, int margin = 0)
+        {
+            var grid = UI(name, parent, 0, 0, w, h, typeof(GridLayoutGroup)).GetComponent<GridLayoutGroup>();
+            grid.padding = new RectOffset(margin, margin, 0, 0);
+            grid.cellSize = new Vector2((w - 2 * margin) / columns, h / rows);
+            grid.constraint = GridLayoutGroup.Constraint.FixedRowCount;
+            grid.constraintCount = rows;
+            return grid.gameObject;
         }
 
         void BuildInventory()
@@ -262,9 +275,9 @@ namespace Host
             ItemDisplay inventory = Page<ItemDisplay>("Inventory");
             gm.inventory = inventory;
             inventory.inventorySlotPrefab = SlotPrefab("InventorySlot").gameObject;
-            inventory.inventoryPagePrefab = UI("InventoryGrid", null, 0, 0, 1080, 700).AsPrefab();
-            inventory.inventoryTransform = UI("Scroll", inventory.transform, 0, -300, 1080, 700, typeof(ScrollRect)).GetComponent<ScrollRect>();
-            inventory.inventoryTransform.content = (RectTransform)UI("Content", inventory.inventoryTransform.transform, 0, 0, 1080, 700).transform;
+            inventory.inventoryPagePrefab = Grid("InventoryGrid", null, 1080, 700, 4, 3, 100).AsPrefab(); // 3 rows of 4, clear of the arrows
+            inventory.inventoryTransform = UI("Scroll", inventory.transform, 0, -300, 1080, 700, typeof(Image), typeof(ScrollRect)).GetComponent<ScrollRect>();
+            inventory.inventoryTransform.content = (RectTransform)Grid("Content", inventory.inventoryTransform.transform, 1080, 700, 1, 1).transform; // pages side by side
             inventory.buttonLeft = Button("Left", inventory.transform, -480, -300, null, "<", 80, 100);
             inventory.buttonRight = Button("Right", inventory.transform, 480, -300, null, ">", 80, 100);
             inventory.allowSell = true;
@@ -276,9 +289,9 @@ namespace Host
             var menu = bag.GetComponent<ItemsMenu>();
             ui.itemsMenu = menu;
             menu.itemsMenu = Picture("BagMenu", canvas, 0, 0, 250, 250, true);
-            menu.itemsScroll = UI("BagScroll", menu.itemsMenu.transform, 0, 0, 990, 800, typeof(ScrollRect)).GetComponent<ScrollRect>();
-            menu.itemsScroll.content = (RectTransform)UI("Content", menu.itemsScroll.transform, 0, 0, 990, 800).transform;
-            menu.itemsPage = UI("BagPage", null, 0, 0, 990, 800).AsPrefab();
+            menu.itemsScroll = UI("BagScroll", menu.itemsMenu.transform, 0, 0, 990, 800, typeof(Image), typeof(ScrollRect)).GetComponent<ScrollRect>();
+            menu.itemsScroll.content = (RectTransform)Grid("Content", menu.itemsScroll.transform, 990, 800, 1, 1).transform;
+            menu.itemsPage = Grid("BagPage", null, 990, 800, 4, 3).AsPrefab();
             menu.itemSlotPrefab = SlotPrefab("BagSlot").gameObject;
             menu.openBag = Sprite("bag-open");
             menu.closedBag = Sprite("bag-closed");
@@ -299,19 +312,19 @@ namespace Host
 
         ShopUIPage Shop(string name, ShopLocation location)
         {
-            ShopUIPage shop = Page<ShopUIPage>(name);
+            ShopUIPage shop = Page<ShopUIPage>(name, 500, 700); // above the inventory's slots, so both take taps
             shop.shopLocation = location;
             shop.stallItems = new ShopUIPage.StallItem[3];
             for (int i = 0; i < 3; i++)
             {
                 var stall = new ShopUIPage.StallItem();
-                stall.itemButton = Button("Stall" + i, shop.transform, -300 + 300 * i, 400, null, null, 250, 250);
+                stall.itemButton = Button("Stall" + i, shop.transform, -300 + 300 * i, 0, null, null, 250, 250);
                 stall.itemButton.onClick.AddPersistentCall(shop, "BuyItem", i);
                 stall.soldIcon = Label("Sold", stall.itemButton.transform, 0, 80, "SOLD", 200, 60).gameObject;
                 stall.priceTag = Label("Price", stall.itemButton.transform, 0, -100, "0", 200, 60);
                 shop.stallItems[i] = stall;
             }
-            GameObject clock = UI("ShopClock", shop.transform, 0, 150, 200, 200, typeof(ShopClock));
+            GameObject clock = UI("ShopClock", shop.transform, 0, -250, 200, 200, typeof(ShopClock));
             var c = clock.GetComponent<ShopClock>();
             c.shop = shop;
             c.minuteHand = Picture("MinuteHand", clock.transform, 0, 0, 10, 90);

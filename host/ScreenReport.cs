@@ -82,18 +82,22 @@ namespace Host
             s.AppendLine("open: " + (open.Count == 0 ? "nothing" : string.Join(", ", open)));
             foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>())
                 if (t.enabled && !string.IsNullOrEmpty(t.text) && Seen(t.transform)) s.AppendLine("  " + PathOf(t.gameObject) + ": " + t.text.Replace("\n", " "));
+            foreach (InventorySlot slot in UnityEngine.Object.FindObjectsOfType<InventorySlot>())
+                if (slot.item.enabled && slot.position < gm._save.inventoryItems.Count && Seen(slot.transform)) s.AppendLine("  " + PathOf(slot.gameObject) + " " + slot.position + ": " + gm._save.inventoryItems[slot.position].name + At(slot.transform.position));
             var taps = UnityEngine.Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled).ToList();
             if (taps.Count > 0 && Camera.main)
             {
                 s.AppendLine("tappable:");
                 foreach (Collider2D c in taps)
-                {
-                    Vector3 p = Camera.main.WorldToScreenPoint(c.transform.position);
-                    bool onScreen = p.x >= 0 && p.x <= UnityEngine.Screen.width && p.y >= 0 && p.y <= UnityEngine.Screen.height;
-                    s.AppendLine("  " + c.name + " [" + c.tag + "] at " + F(p.x) + " " + F(p.y) + (onScreen ? "" : " (off screen)"));
-                }
+                    s.AppendLine("  " + c.name + " [" + c.tag + "]" + At(Camera.main.WorldToScreenPoint(c.transform.position)));
             }
             return s.ToString().TrimEnd();
+        }
+
+        static string At(Vector3 p)
+        {
+            bool onScreen = p.x >= 0 && p.x <= UnityEngine.Screen.width && p.y >= 0 && p.y <= UnityEngine.Screen.height;
+            return " at " + F(p.x) + " " + F(p.y) + (onScreen ? "" : " (off screen)");
         }
 
         /// <summary>False under a faded-out CanvasGroup or a zero scale.</summary>

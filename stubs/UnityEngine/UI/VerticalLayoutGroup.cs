@@ -1,6 +1,7 @@
 // Stand-in for Unity's UI LayoutGroup / VerticalLayoutGroup: stacks the active children from the
 // top edge down, padding.top first and spacing between them (upper alignment; x is left as it is,
 // child sizes are not driven).
+using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -16,6 +17,23 @@ namespace UnityEngine.UI
         }
 
         public RectTransform rectTransform => transform as RectTransform;
+
+        /// <summary>The active RectTransform children, in sibling order: the ones a layout places.</summary>
+        protected List<RectTransform> rectChildren
+        {
+            get
+            {
+                var children = new List<RectTransform>();
+                for (int i = 0; rectTransform != null && i < rectTransform.childCount; i++)
+                {
+                    if (rectTransform.GetChild(i) is RectTransform child && child.gameObject.activeSelf)
+                    {
+                        children.Add(child);
+                    }
+                }
+                return children;
+            }
+        }
 
         public abstract void SetLayoutVertical();
 
@@ -46,12 +64,8 @@ namespace UnityEngine.UI
             }
             float top = self.rect.yMax;
             float offset = padding.top;
-            for (int i = 0; i < self.childCount; i++)
+            foreach (RectTransform child in rectChildren)
             {
-                if (!(self.GetChild(i) is RectTransform child) || !child.gameObject.activeSelf)
-                {
-                    continue;
-                }
                 Rect r = child.rect;
                 child.anchoredPosition = new Vector2(child.anchoredPosition.x, top - offset - r.yMax);
                 offset += r.height + spacing;
