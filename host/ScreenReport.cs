@@ -1,6 +1,7 @@
 // The host's `show` command: what the screen shows (texts, open pages and popups, the activity and
-// location, the sky, counts, tappable world objects with their screen points), or one object's
-// components and field values. Also finds objects by path for the other commands.
+// location, the sky, counts, filled item slots and tappable world objects with their screen
+// points), or one object's components and field values. Also finds objects by path for the other
+// commands.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -19,6 +19,7 @@ public class ShopTests
     static GameManager GM => Game.GM;
     static int Carrots => GM._save.carrots;
     static void First(GameManager.Save s, int item, int n) => s.inventoryItems.Insert(0, new GameManager.InventoryItem(GM._items[item]) { quantity = n });
+    static string Tap(InventorySlot slot) { Vector2 p = Host.Screen.ScreenPoint(slot.gameObject); return FormattableString.Invariant($"tap {p.x} {p.y}"); }
 
     [Fact]
     public void YoriOpensShopBuyThenSellFromInventory()
@@ -99,9 +100,9 @@ public class ShopTests
         Assert.Contains("BagMenu/FishCount: 4", game.Show());
         ItemsMenu bag = UIController.instance.itemsMenu;
         Assert.Equal("4 True False", bag.slots[0].quantity.text + " " + bag.slots[0].quantityDisplay.activeSelf + " " + bag.slots[1].quantityDisplay.activeSelf);
-        game.Do("click BagSlot(Clone)", "wait 0.5");
+        game.Do(Tap(bag.slots[1]), "wait 0.5");
         Assert.Contains("item popup (read-only)", game.Show());
-        Assert.Equal("Carp", Popup.itemName.text);
+        Assert.Equal("Watering Can", Popup.itemName.text);
         game.Do("click Canvas/ItemPopup/Close", "wait 0.5", "click Canvas/MenuGroup/BagButton", "wait 1");
         Assert.Contains("open: nothing", game.Show());
     }
@@ -118,5 +119,17 @@ public class ShopTests
         GM.inventory.Open();
         UIController.instance.itemsMenu.ToggleItems();
         Assert.Equal(slots + " " + slots, GM.inventory.inventorySlot.Count + " " + UIController.instance.itemsMenu.slots.Count);
+    }
+
+    [Fact]
+    public void DragBringsPageTwoWhoseFirstSlotSellsItemThirteen()
+    {
+        using var game = Player(s => { for (int i = 7; i < 17; i++) s.inventoryItems.Add(new GameManager.InventoryItem(GM._items[i])); });
+        Shop("Yori's Shop").Open();
+        game.Do("wait 0.5", "drag 870 526 -10 526", "wait 0.5");
+        game.Do(Tap(GM.inventory.inventorySlot[12]), "wait 0.5");
+        Assert.Equal("Carp 15", Popup.itemName.text + " " + Popup.price.text);
+        game.Do("click Canvas/ItemPopup/Sell", "wait 0.5");
+        Assert.False(GM.HasInventoryItem(16));
     }
 }
