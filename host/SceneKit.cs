@@ -107,7 +107,7 @@ namespace Host
                    && f.GetCustomAttribute<NonSerializedAttribute>() == null;
         }
 
-        static void FillEmpty(object target, int depth)
+        public static void FillEmpty(object target, int depth)
         {
             if (depth > 6) return;
             for (Type t = target.GetType(); t != null && t.Assembly != typeof(GameObject).Assembly; t = t.BaseType)

@@ -1,6 +1,7 @@
 // The host's `show` command: what the screen shows (texts, open pages and popups, the activity and
 // location, the sky, counts, tappable world objects with their screen points), or one object's
-// components and field values. Also finds objects by path for the other commands.
+// position, rotation, scale, components and field values (a JuicedText's vertices too). Also finds
+// objects by path for the other commands.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -113,7 +114,7 @@ namespace Host
             if (go == null) return "no object at " + path;
             var s = new StringBuilder();
             s.AppendLine(PathOf(go) + (go.activeInHierarchy ? " (active)" : " (inactive)") + " tag " + go.tag + " at " + Vec(go.transform.position)
-                         + " scale " + Vec(go.transform.localScale));
+                         + " rotation " + Vec(go.transform.eulerAngles) + " scale " + Vec(go.transform.localScale));
             foreach (Component c in go.GetComponents<Component>())
             {
                 if (c is Transform) continue;
@@ -122,6 +123,10 @@ namespace Host
                     foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                         if (!f.Name.Contains("<") && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null))
                             s.AppendLine("    " + f.Name + " = " + Value(f.GetValue(c), 0));
+                if (c is BrunoMikoski.TextJuicer.JuicedText juiced)
+                    for (int i = 0; i < juiced.CharacterIndices.Count; i++)
+                        s.AppendLine("    char '" + juiced.TextComponent.text[juiced.CharacterIndices[i]] + "' vertices "
+                                     + string.Join(" ", juiced.Vertices.Skip(4 * i).Take(4).Select(v => Vec(v.position))) + " " + Value(juiced.Vertices[4 * i].color, 0));
             }
             return s.ToString().TrimEnd();
         }
@@ -140,6 +145,7 @@ namespace Host
                 case Vector2 v2: return "(" + F(v2.x) + ", " + F(v2.y) + ")";
                 case Color c: return "rgba(" + F(c.r) + ", " + F(c.g) + ", " + F(c.b) + ", " + F(c.a) + ")";
                 case DateTime d: return d.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+                case IDictionary dict: return "{" + string.Join(", ", dict.Keys.Cast<object>().Select(k => k + ": " + Value(dict[k], depth + 1))) + "}";
                 case IList list:
                     if (depth > 0) return "[" + list.Count + "]";
                     return "[" + list.Count + "] " + string.Join(", ", list.Cast<object>().Take(8).Select(i => Value(i, depth + 1))) + (list.Count > 8 ? " ..." : "");

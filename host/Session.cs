@@ -189,6 +189,8 @@ namespace Host
                 bool inspector = m.GetCustomAttributes().Any(a => a.GetType().Name == "ButtonAttribute") || method == "Reset" || method == "OnValidate";
                 if (!inspector) { Say(method + " is not an inspector button of " + c.GetType().Name); return; }
                 m.Invoke(c, null);
+                // The editor saves the scene after an inspector button: serialized fields left null get their empty values.
+                foreach (Component sc in UnityEngine.Object.FindObjectsOfType<Component>(true)) SceneKit.FillEmpty(sc, 0);
                 Say("ran " + c.GetType().Name + "." + method);
                 return;
             }

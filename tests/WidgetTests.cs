@@ -93,8 +93,7 @@ public class WidgetTests
         using var g = Game.Returning();
         var clock = At("TownClock").GetComponent<Animator>();
         Game.SetClock(DateTime.Today.AddHours(15));
-        g.Do("wait 0.05");
-        Assert.True(clock.GetBool("Hour"));
+        Assert.Contains("bools = {Hour: True}", g.Do("wait 0.05", "show TownClock"));
         Game.SetClock(DateTime.Today.AddHours(15).AddSeconds(30));
         g.Do("wait 1.2");
         Assert.False(clock.GetBool("Hour"));
@@ -161,5 +160,14 @@ public class WidgetTests
         g.Do("button Mori Convert", "button Mori SetIDs");
         Assert.Equal(said, mori._dialogues[0].introText[1].Get());
         Assert.Equal("Mori_0_INTRO_1", mori._dialogues[0].introText[1].ID);
+    }
+
+    [Fact]
+    public void J26_TalkAfterConvertAllDialogueShowsTheConvertedLine()
+    {
+        using var g = new Game().NewGame();
+        string said = g.Do("wait 3", "button LocalisationHelper ConvertAllDialogue", "click Continue", "wait 1", "show");
+        Assert.DoesNotContain("Exception", said);
+        Assert.Contains("Line: Mori: Let me show you the farm.", said);
     }
 }
