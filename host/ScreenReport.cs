@@ -45,6 +45,11 @@ namespace Host
             return Camera.main.WorldToScreenPoint(go.transform.position);
         }
 
+        public static bool OnScreen(Vector2 p)
+        {
+            return p.x >= 0 && p.x <= UnityEngine.Screen.width && p.y >= 0 && p.y <= UnityEngine.Screen.height;
+        }
+
         static string F(float v) { return v.ToString("0.##", CultureInfo.InvariantCulture); }
 
         public static string Show()
@@ -84,21 +89,20 @@ namespace Host
             foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>())
                 if (t.enabled && !string.IsNullOrEmpty(t.text) && Seen(t.transform)) s.AppendLine("  " + PathOf(t.gameObject) + ": " + t.text.Replace("\n", " "));
             foreach (InventorySlot slot in UnityEngine.Object.FindObjectsOfType<InventorySlot>())
-                if (slot.item.enabled && slot.position < gm._save.inventoryItems.Count && Seen(slot.transform)) s.AppendLine("  " + PathOf(slot.gameObject) + " " + slot.position + ": " + gm._save.inventoryItems[slot.position].name + At(slot.transform.position));
+                if (slot.item.enabled && slot.position < gm._save.inventoryItems.Count && Seen(slot.transform)) s.AppendLine("  " + PathOf(slot.gameObject) + " " + slot.position + ": " + gm._save.inventoryItems[slot.position].name + At(ScreenPoint(slot.gameObject)));
             var taps = UnityEngine.Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled).ToList();
             if (taps.Count > 0 && Camera.main)
             {
                 s.AppendLine("tappable:");
                 foreach (Collider2D c in taps)
-                    s.AppendLine("  " + c.name + " [" + c.tag + "]" + At(Camera.main.WorldToScreenPoint(c.transform.position)));
+                    s.AppendLine("  " + c.name + " [" + c.tag + "]" + At(ScreenPoint(c.gameObject)));
             }
             return s.ToString().TrimEnd();
         }
 
-        static string At(Vector3 p)
+        static string At(Vector2 p)
         {
-            bool onScreen = p.x >= 0 && p.x <= UnityEngine.Screen.width && p.y >= 0 && p.y <= UnityEngine.Screen.height;
-            return " at " + F(p.x) + " " + F(p.y) + (onScreen ? "" : " (off screen)");
+            return " at " + F(p.x) + " " + F(p.y) + (OnScreen(p) ? "" : " (off screen)");
         }
 
         /// <summary>False under a faded-out CanvasGroup or a zero scale.</summary>

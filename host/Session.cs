@@ -83,7 +83,7 @@ namespace Host
                 if (go == null) { Say("nothing active is named " + rest); return; }
                 at = Screen.ScreenPoint(go);
             }
-            if (at.x < 0 || at.x > UnityEngine.Screen.width || at.y < 0 || at.y > UnityEngine.Screen.height)
+            if (!Screen.OnScreen(at))
             {
                 Say(rest + " is off screen");
                 return;
