@@ -60,6 +60,7 @@ public class CameraManager : MonoBehaviour {
                             if ( EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId) )
                             {
                                 dragLock = true;
+                                dragging = false;
                             }
                             else {
                                 UIController.instance.ToggleMenu(true);

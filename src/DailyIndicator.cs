@@ -160,8 +160,8 @@ public class DailyIndicator : MonoBehaviour
 
         if (played)
         {
-            // Speed is doubled, so the fill takes about 0.375 s and stops at three quarters of the
-            // way before the reward step jumps the timer to 1.
+            // Speed is doubled, so the fill takes about 0.375 s to three quarters of the way; the
+            // reward step then fills it to numDaily and jumps the timer to 1.
             if (playTimer < 0.75f)
             {
                 playTimer += Time.deltaTime * 2;
@@ -171,6 +171,7 @@ public class DailyIndicator : MonoBehaviour
             {
                 // This branch runs once per PlayAnim because played is cleared at the end.
                 playTimer = 1;
+                dailySlider.value = numDaily;
                 // Reward reads numDaily as the node index, which has to stay within 0 to 6.
                 sparkObject.transform.GetComponent<RectTransform>().transform.position = nodes[numDaily].outerCircle.transform.position;
                 sparkObject.SetTrigger("Spark");

@@ -100,8 +100,8 @@ public class DialogueManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Plays the line at index i directly, skipping friendship filtering, so currentCharacter keeps
-    /// whatever the last GetViableLine set.
+    /// Plays the line at index i directly, skipping friendship filtering; currentCharacter is the
+    /// speaker's character, or null when none matches.
     /// </summary>
     public void InitiateConvo(Dialogue _dialogue, int i)
     {
@@ -132,6 +132,7 @@ public class DialogueManager : MonoBehaviour
 
         _name.text = _dialogue._Name;
         _characterInChat = _dialogue.gameObject;
+        currentCharacter = GetCharacter(_dialogue);
 
         _animator.SetBool("IsOpen", true);
         StartCoroutine(StartDialogue(_dialogue._dialogues[i]));
@@ -569,6 +570,7 @@ public class DialogueManager : MonoBehaviour
     {
         // Works on a copy so removing lines leaves the character's array untouched.
         List<Dialogue.Dialogues> _dList = new List<Dialogue.Dialogues>(_dialogue._dialogues);
+        currentCharacter = null;
 
         for (int i = 0; i < GameManager.instance._Characters.Length; i++)
         {

@@ -267,7 +267,9 @@ public class GameManager : MonoBehaviour {
         catch (Exception e) {
             // use other file
             AnalyticsEvent.Custom("save_fail", null);
-            SaveGame(true);
+            file.Close();
+            if (!force)
+                SaveGame(true);
         }
 
         file.Close();
@@ -308,10 +310,14 @@ public class GameManager : MonoBehaviour {
             catch (Exception e)
             {
                 AnalyticsEvent.Custom("load_backup_fail", null);
+                file.Close();
+                File.Delete(Application.persistentDataPath + "/tsuki.carrot");
+                LoadGame(startLoad);
+                return;
             }
             file.Close();
             if (_save.friendship != null && _save._virginBroke != null && _save.friendship.Length > 0 && _save._virginBroke.Length > 0) {
-                for (int i = 0; i < _Characters.Length; i++) {
+                for (int i = 0; i < _Characters.Length && i < _save.friendship.Length; i++) {
                     _Characters[i].friendShiplevel = _save.friendship[i];
                     _Characters[i].virginBroke = _save._virginBroke[i];
                 }
@@ -465,7 +471,7 @@ public class GameManager : MonoBehaviour {
             }
             
             if (_save.friendship != null && _save._virginBroke != null) {
-                for (int i = 0; i < _Characters.Length; i++) {
+                for (int i = 0; i < _Characters.Length && i < _save.friendship.Length; i++) {
                     _Characters[i].friendShiplevel = _save.friendship[i];
                     _Characters[i].virginBroke = _save._virginBroke[i];
                 }

@@ -17,6 +17,7 @@ public class InfoPopup : UIPage {
     /// </summary>
     public override void Open() {
         Visible = group.blocksRaycasts = shown = true;
+        group.interactable = false;
         group.alpha = 0;
         visibleTimer = 0;
         if(UIController.instance.dialogueManager._dialoguePage.activeInHierarchy) {

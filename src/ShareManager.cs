@@ -55,6 +55,7 @@ public class ShareManager : MonoBehaviour
 
 
 		string filePath = CastleTools.SaveTexture(tex, "share.png");
+		Destroy(tex);
 
 		// Set before Share(). The sheet takes focus away, and the focus coming back pays the
 		// reward.
@@ -100,6 +101,7 @@ public class ShareManager : MonoBehaviour
 
 
 		string filePath = CastleTools.SaveTexture(tex, "share.png");
+		Destroy(tex);
 
 		
 		sharePending = true;

@@ -35,6 +35,8 @@ public class ShopUIPage : UIPage
 			itemButton.image.color = Color.clear;
 			itemButton.interactable = false;
 			priceTag.text = "0";
+			itemNumber = 0;
+			loaded = false;
 		}
 
 		public void Check()

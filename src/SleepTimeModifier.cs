@@ -15,6 +15,7 @@ public class SleepTimeModifier : MonoBehaviour
         return true;
     }
 
+    [SerializeField]
     protected CubicleSleepTime sleepTime;
 
     /// <summary>

@@ -100,7 +100,7 @@ public class SnappingScrollRect : ScrollRect, IEndDragHandler
 		{
 			preferredX = 0;
 		}
-		while (Mathf.Abs(preferredX) >= content.sizeDelta.x)
+		while (preferredX < 0 && Mathf.Abs(preferredX) >= content.sizeDelta.x)
 		{
 			preferredX += xSnapOffset;
 		}

@@ -59,6 +59,22 @@ public class ShopTests
         Assert.Equal(kept, shop.stallItems.Any(st => st.itemNumber == bought));
     }
 
+    [Fact]
+    public void RerollWithTooFewItemsLeftEmptiesSlots()
+    {
+        using var game = Player();
+        ShopUIPage shop = Shop("Station Kiosk");
+        shop.Open();
+        shop.Close();
+        for (int i = 27; i < 32; i++) GM.AddInventoryItem(i);
+        Game.SetClock(Noon.AddHours(5));
+        shop.Open();
+        Assert.Equal(new[] { 26, 0, 0 }, GM._save.shopSaveStates.First(x => x.shopName == "Station Kiosk").shopItems);
+        for (int i = 27; i < 32; i++) GM.RemoveInventoryItem(GM._items[i], 1);
+        game.Do("wait 0.1");
+        Assert.False(shop.stallItems[1].itemButton.interactable || shop.stallItems[2].itemButton.interactable);
+    }
+
     [Theory]
     [InlineData(15, 3, 5, "186", 186)]
     [InlineData(17, 2, 1, "44", 44)]

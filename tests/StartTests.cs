@@ -165,6 +165,27 @@ public class StartTests
         Assert.Equal(42, Saved(BackupPath(game)).carrots);
     }
 
+    class Unserializable : GameManager.InventoryItem { public Unserializable(GameManager.Item item) : base(item) { } }
+
+    [Fact]
+    public void SaveWithFewerCharactersLoadsAndAFailedSaveLeavesTheBackup()
+    {
+        var first = Game.Returning(s => s.carrots = 900, Morning);
+        GameManager.Characters[] all = Game.GM._Characters;
+        all[0].friendShiplevel = 30;
+        Game.GM._Characters = new[] { all[0] };      // saved by a build with one character
+        Game.GM.SaveGame(true);
+        var second = new Game(Morning, first.Data);
+        second.Do("wait 3");
+        Assert.Equal(30, Game.GM._Characters[0].friendShiplevel);
+        Game.GM._save.inventoryItems.Add(new Unserializable(Game.GM._items[2]));
+        Game.GM.SaveGame();
+        using var game = new Game(Morning, first.Data);
+        game.Do("wait 3");
+        Assert.Equal(900, Game.GM._save.carrots);
+        Assert.Equal(30, Game.GM._Characters[0].friendShiplevel);
+    }
+
     /// <summary>What a start makes of the save it finds: one mid-tutorial, a tutorial save with items, a corrupt one.</summary>
     [Theory]
     [InlineData("tutorial", 2, 1, 500, 0)]

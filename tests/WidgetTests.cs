@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using System.Threading.Tasks;
 using BrunoMikoski.TextJuicer;
 using UnityEngine;
 using Xunit;
@@ -32,7 +33,7 @@ public class WidgetTests
         using var g = Open("ShopButton");
         Assert.Equal(new Vector3(-25, 10, 0), V(g, "Scale", 0.5f).position);
         Assert.Equal(new Vector3(-100, 20, 0), V(g, "X", 0).position);
-        Assert.Equal(Vector3.one * 0.5f, V(g, "TrueScale", 0.5f).position);
+        Assert.Equal(new Vector3(-25, 10, 0), V(g, "TrueScale", 0.5f).position);
         Vector3 curved = V(g, "Cylinder", 1).position;
         Assert.Equal(100 * Math.Sin(-0.5), curved.x, 3);
         Assert.Equal(-100 * Math.Cos(-0.5), curved.z, 3);
@@ -69,6 +70,8 @@ public class WidgetTests
         Assert.Equal(800, pager.xSnapOffset);
         g.Do("click MenuTab", "wait 1", "click ShopButton", "wait 2");
         Assert.Equal(0, X(), 1);
+        pager.content.sizeDelta = Vector2.zero;
+        Assert.True(Task.Run(pager.NextPage).Wait(2000));   // empty content: the check ends
     }
 
     [Fact]
@@ -114,6 +117,8 @@ public class WidgetTests
         Assert.True(info.group.alpha > 0.9f && !info.group.interactable);
         g.Do("wait 0.3", "click Info/Close", "wait 1.5");
         Assert.False(info.Visible);
+        info.ShowInfo("Items", "A fishing rod!");
+        Assert.Contains("not interactable", g.Do("click Info/Close"));
     }
 
     [Fact]

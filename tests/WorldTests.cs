@@ -232,6 +232,10 @@ public class WorldTests
         Assert.True(CamX > start);
         game.Do("drag 100 960 1000 960", "drag 100 960 1000 960", "wait 1");
         Assert.Equal(-34 + 2.8125f, CamX, 2);      // stopped at the town's west border
+        game.Do("drag 1000 960 600 960", "tap MenuTab", "tap MenuTab");
+        float glide = CamX;
+        game.Do("wait 1");
+        Assert.Equal(glide, CamX);                  // a touch on the UI ends the glide
         game.Do("click MenuTab", "wait 1", "click OptionsButton", "wait 2");
         float open = CamX;
         game.Do("drag 1000 960 100 960", "wait 1");

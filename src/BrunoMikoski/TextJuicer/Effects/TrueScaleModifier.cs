@@ -12,9 +12,8 @@ namespace BrunoMikoski.TextJuicer.Effects
 
         public override void Apply(CharacterData characterData, ref UIVertex uiVertex)
         {
-            // Every vertex is set to the same point, curve times (1, 1, 1), and UVs are scaled
-            // too.
-            uiVertex.position = curve.Evaluate(characterData.Progress) * Vector3.one;
+            // Scales the whole position about the local origin, and the UVs too.
+            uiVertex.position = curve.Evaluate(characterData.Progress) * uiVertex.position;
             uiVertex.uv0 = curve.Evaluate(characterData.Progress) * uiVertex.uv0;
         }
     }
