@@ -3,7 +3,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
-using System.Threading.Tasks;
+using System.Threading;
 using BrunoMikoski.TextJuicer;
 using UnityEngine;
 using Xunit;
@@ -71,7 +71,9 @@ public class WidgetTests
         g.Do("click MenuTab", "wait 1", "click ShopButton", "wait 2");
         Assert.Equal(0, X(), 1);
         pager.content.sizeDelta = Vector2.zero;
-        Assert.True(Task.Run(pager.NextPage).Wait(2000));   // empty content: the check ends
+        var next = new Thread(pager.NextPage) { IsBackground = true };
+        next.Start();
+        Assert.True(next.Join(2000));                       // empty content: the check ends
     }
 
     [Fact]
