@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J5 carrot farm, J6 fertiliser, J22 notifications.
+// Carrot farm, fertiliser, notifications.
 public class FarmTests
 {
     static readonly DateTime Noon = new DateTime(2026, 3, 10, 12, 0, 0);

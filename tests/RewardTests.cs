@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J16 daily prize and help, J17 diary, J18 share, J23 gacha items and toys.
+// Daily prize and help, diary, share, gacha items and toys.
 public class RewardTests
 {
     static readonly DateTime Noon = new DateTime(2026, 3, 5, 12, 0, 0);

@@ -1,4 +1,4 @@
-// J19 promo codes (promo server stand-in started in-process), J20 cash shop, J27 back key.
+// Promo codes (promo server stand-in started in-process), cash shop, back key.
 using System;
 using System.Diagnostics;
 using System.Net;
@@ -42,7 +42,7 @@ public class ServiceTests
     }
 
     [Fact]
-    public void J19_PromoCodeRedeemsOnce()
+    public void PromoCodeRedeemsOnce()
     {
         using var g = WidgetTests.Open("OptionsButton");
         g.Do("type Canvas/Options/PromoCode ", "wait 0.1");
@@ -69,7 +69,7 @@ public class ServiceTests
     }
 
     [Fact]
-    public void J20_OnlyAPaidPurchaseGivesTheReward()
+    public void OnlyAPaidPurchaseGivesTheReward()
     {
         using var g = WidgetTests.Open("ShopButton");
         g.Do("click Canvas/Cash Shop/Product1/Buy");
@@ -80,7 +80,7 @@ public class ServiceTests
     }
 
     [Fact]
-    public void J27_BackKeyCases()
+    public void BackKeyCases()
     {
         using var g = WidgetTests.Open("BagButton");
         UIController ui = UIController.instance;

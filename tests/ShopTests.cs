@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J14, J15. Game.Returning gives items 3, 4, 6; a stack put first fills slot 0.
+// Shop, inventory and bag. Game.Returning gives items 3, 4, 6; a stack put first fills slot 0.
 public class ShopTests
 {
     static readonly DateTime Noon = DateTime.Today.AddHours(12);

@@ -4,8 +4,8 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
 
-// J13, J21. Kiki's talks: 0 stranger, 1 acquaintance, 2 all, 3 just talked, 4 item, 5 trade, 6 money,
-// 7 gift, 8 tea (activity 5), 9 ad for carrots, 10 ad for fertiliser.
+// Dialogue and rewarded ads. Kiki's talks: 0 stranger, 1 acquaintance, 2 all, 3 just talked, 4 item,
+// 5 trade, 6 money, 7 gift, 8 tea (activity 5), 9 ad for carrots, 10 ad for fertiliser.
 public class TalkTests
 {
     static Game Town(int friendship, Action<GameManager.Save> edit = null, int hour = 12)

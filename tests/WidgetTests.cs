@@ -1,4 +1,4 @@
-// J24 text effects, J25 UI widgets, J26 inspector tools.
+// Text effects, UI widgets, inspector tools.
 using System;
 using System.IO;
 using System.Linq;
@@ -28,7 +28,7 @@ public class WidgetTests
     }
 
     [Fact]
-    public void J24_EachEffectMovesTheCharacterVertices()
+    public void EachEffectMovesTheCharacterVertices()
     {
         using var g = Open("ShopButton");
         Assert.Equal(new Vector3(-25, 10, 0), V(g, "Scale", 0.5f).position);
@@ -49,7 +49,7 @@ public class WidgetTests
     }
 
     [Fact]
-    public void J25_ShopPagesSnapClampAndFlick()
+    public void ShopPagesSnapClampAndFlick()
     {
         using var g = Open("ShopButton");
         var pager = At("Cash Shop/Pages").GetComponent<SnappingScrollRect>();
@@ -143,7 +143,7 @@ public class WidgetTests
     static string Text(JsonElement line) { return line.GetProperty("translations")[0].GetProperty("text").GetString(); }
 
     [Fact]
-    public void J26_InspectorToolsExportJson()
+    public void InspectorToolsExportJson()
     {
         using var g = Game.Returning();
         var mori = At("Mori").GetComponent<Dialogue>();
@@ -170,7 +170,7 @@ public class WidgetTests
     }
 
     [Fact]
-    public void J26_TalkAfterConvertAllDialogueShowsTheConvertedLine()
+    public void TalkAfterConvertAllDialogueShowsTheConvertedLine()
     {
         using var g = new Game().NewGame();
         string said = g.Do("wait 3", "button LocalisationHelper ConvertAllDialogue", "click Continue", "wait 1", "show");

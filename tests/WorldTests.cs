@@ -1,4 +1,4 @@
-// Jobs J7-J12: activities and travel, day and night, who is out, city animals, camera, music.
+// Activities and travel, day and night, who is out, city animals, camera, music.
 using System;
 using System.Linq;
 using Host;
@@ -19,7 +19,7 @@ public class WorldTests
     static float CamX { get { return Camera.main.transform.position.x; } }
 
     [Fact]
-    public void J7_ActivityEndsTravelButtonsCityTripAndUseItem()
+    public void ActivityEndsTravelButtonsCityTripAndUseItem()
     {
         using var game = Player(10, s => s.carrots = 999);
         game.Do("clock +2h", "pause", "resume", "wait 2");
@@ -70,14 +70,14 @@ public class WorldTests
     [InlineData(108, 10, true, 1000)]
     [InlineData(101, 10, true, 999)]
     [InlineData(101, 10, false, 1000)] // maximum is exclusive
-    public void J7_CheckRequirement(int activity, int hour, bool expected, int carrots = 500)
+    public void ActivityRequirements(int activity, int hour, bool expected, int carrots = 500)
     {
         using var game = Player(hour, s => { s.carrots = carrots; if (activity == 101 || activity == 108) s._location = GameManager.Location.City; });
         Assert.Equal(expected, Game.GM.CheckRequirement(Game.GM._activitiesList[activity]));
     }
 
     [Fact]
-    public void J7_ItemAndFriendshipUnlock()
+    public void ItemAndFriendshipUnlock()
     {
         using var game = Player(15);
         var gm = Game.GM;
@@ -88,7 +88,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void J8_DayAndNight()
+    public void DayAndNight()
     {
         using var game = Player(12);
         var gm = Game.GM;
@@ -112,7 +112,7 @@ public class WorldTests
     [InlineData(7, 0, GameManager.Cycle.Day)]
     [InlineData(18, 59, GameManager.Cycle.Day)]
     [InlineData(19, 0, GameManager.Cycle.Night)]
-    public void J8_NightHours(int hour, int minute, GameManager.Cycle cycle)
+    public void NightHours(int hour, int minute, GameManager.Cycle cycle)
     {
         using var game = Player();
         Game.SetClock(At(hour, minute));
@@ -123,7 +123,7 @@ public class WorldTests
     static CubicleSleepTime Npc(string name) { return Obj(name).GetComponent<CubicleSleepTime>(); }
 
     [Fact]
-    public void J9_WhoIsOut()
+    public void WhoIsOut()
     {
         using (var tutorial = new Game(At(10)).NewGame())
             Assert.False(Obj("Kiki").activeSelf);
@@ -150,7 +150,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void J9_Modifiers()
+    public void SleepTimeModifiers()
     {
         using var game = Player(21);
         var gm = Game.GM;
@@ -173,7 +173,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void J9_SameHourSameRoll()
+    public void SameHourSameRoll()
     {
         using var game = Player(10);
         var kiki = Npc("Kiki");
@@ -193,7 +193,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void J10_CityAnimals()
+    public void CityAnimals()
     {
         using var game = Player(10);
         game.Do("click Canvas/Travel/ToCity", "wait 2");
@@ -223,7 +223,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void J11_Camera()
+    public void CameraPansStopsAtBordersAndUnderPages()
     {
         using var game = Player(10);
         game.Do("click Canvas/Travel/ToTown", "wait 2", "click Canvas/DiaryPopUp/Close", "wait 1");
@@ -252,7 +252,7 @@ public class WorldTests
     [InlineData(-40f, -34f + 2.8125f)]
     [InlineData(-20f, -20f)]
     [InlineData(0f, -12f - 2.8125f)]
-    public void J11_BorderClamp(float x, float expected)
+    public void BorderClamp(float x, float expected)
     {
         using var game = Player(10);
         var cam = Game.GM.cameraManager;
@@ -271,14 +271,14 @@ public class WorldTests
     [InlineData(98, GameManager.Location.MushroomVillage, "train")]
     [InlineData(199, GameManager.Location.City, "city-theme")]
     [InlineData(108, GameManager.Location.City, "grand-hotel")]
-    public void J12_TrackFollowsPlace(int activity, GameManager.Location main, string track)
+    public void TrackFollowsPlace(int activity, GameManager.Location main, string track)
     {
         using var game = Player(10, s => { s._currentActivity = activity; s._location = main; s._activityStartTime = At(10); });
         Assert.Equal(track, AudioManager.instance._MusicSource.clip.name);
     }
 
     [Fact]
-    public void J12_MusicAndSound()
+    public void MusicAndSound()
     {
         using var game = Player(10);
         var music = AudioManager.instance._MusicSource;
