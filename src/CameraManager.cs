@@ -149,9 +149,9 @@ public class CameraManager : MonoBehaviour {
         // LocationCheck throws if borders has no entry for this sub-location.
         cameraLocation = GameManager.instance.GetCurrentActivity().location;
 
-        GameObject _teir = GameObject.FindWithTag("Tsuki");
+        GameObject tsuki = GameObject.FindWithTag("Tsuki");
         // Jumps straight to the object tagged Tsuki, with y set to 0 and z to -10.
-        transform.position = new Vector3(_teir.transform.position.x, 0f , -10f); 
+        transform.position = new Vector3(tsuki.transform.position.x, 0f , -10f); 
 
         LocationCheck();
 

@@ -13,11 +13,11 @@ public class ItemNumberDisplay : MonoBehaviour {
     /// zeroColor.
     /// </summary>
     void FixedUpdate() {
-        var itemNumber = GameManager.instance.NumberOfInventoryItem(this.itemNumber);
+        var count = GameManager.instance.NumberOfInventoryItem(itemNumber);
 
-        textComponent.text = itemNumber.ToString();
+        textComponent.text = count.ToString();
 
-        if(itemNumber == 0) {
+        if(count == 0) {
             textComponent.color = zeroColor;
         } else {
             textComponent.color = normalColor;
