@@ -1176,9 +1176,9 @@ public class GameManager : MonoBehaviour {
         }
         
         
-        int currentDate = (int)_save._GameStartTime.Date.ToOADate();
-        int newDate = (int)CurrentTime.Date.ToOADate();
-        int dateDifference = newDate - currentDate;
+        int lastPrizeDate = (int)_save._GameStartTime.Date.ToOADate();
+        int today = (int)CurrentTime.Date.ToOADate();
+        int dateDifference = today - lastPrizeDate;
 
 
         if (dateDifference > 1)

@@ -24,8 +24,8 @@ public class ShopClock : MonoBehaviour
                     {
 						// Example: rolled at 13:00 gives 17:00, which is 17/12*360 = 510 degrees,
 						// the same as the 5 o'clock mark.
-						float restockInHours = (float) GameManager.instance._save.shopSaveStates[i].lastRolled.AddHours(4).TimeOfDay.TotalHours / 12f * 360;
-						shopHand.transform.localRotation = Quaternion.Euler(0, 0, -restockInHours);
+						float restockAngle = (float) GameManager.instance._save.shopSaveStates[i].lastRolled.AddHours(4).TimeOfDay.TotalHours / 12f * 360;
+						shopHand.transform.localRotation = Quaternion.Euler(0, 0, -restockAngle);
                     }
                 }
             }
