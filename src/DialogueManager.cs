@@ -554,9 +554,7 @@ public class DialogueManager : MonoBehaviour
     /// </summary>
     public bool NextActivity(Dialogue.Dialogues _dialogue)
     {
-        int reward = _dialogue.nextActivityNum;
-
-        if (GameManager.instance.HasInventoryItem(GameManager.instance._activitiesList[reward].requiredItem)
+        if (GameManager.instance.HasInventoryItem(GameManager.instance._activitiesList[_dialogue.nextActivityNum].requiredItem)
             && GameManager.instance.GetCurrentActivity().GetActivityNum() != _dialogue.nextActivityNum)
         {
             return true;

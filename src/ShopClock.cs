@@ -36,7 +36,7 @@ public class ShopClock : MonoBehaviour
 	{
 		// Negative angles turn the hands clockwise. The minute hand ignores seconds, so it moves
 		// in whole-minute steps.
-		minuteHand.transform.localRotation = Quaternion.Euler(0, 0, -((float)GameManager.CurrentTime.Minute / 60f) * 360);
+		minuteHand.transform.localRotation = Quaternion.Euler(0, 0, -(GameManager.CurrentTime.Minute / 60f) * 360);
 		hourHand.transform.localRotation = Quaternion.Euler(0, 0, -((float)GameManager.CurrentTime.TimeOfDay.TotalHours / 12f) * 360);
 
 	}

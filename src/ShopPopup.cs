@@ -125,7 +125,7 @@ public class ShopPopup : MonoBehaviour
     public void Buy()
     {
         // Only the single-item buy price is checked, and there's no quantity here.
-        if (GameManager.instance._save.carrots < (int)currentItem.price)
+        if (GameManager.instance._save.carrots < currentItem.price)
         {
             _youBrokeBoy.gameObject.SetActive(true);
             return;
