@@ -104,7 +104,7 @@ public class CarrotFarm : MonoBehaviour {
                     particles = true;
 
                 bigCarrot.enabled = true;
-                if (carrotSize == 5)
+                if (carrotSize == FertiliserSystem.maxStars)
                 {
                     bigCarrot.sprite = carrotSprites[1];
                 }
@@ -117,7 +117,7 @@ public class CarrotFarm : MonoBehaviour {
             else if (timeSpan.TotalMinutes <= 60)
             {
 
-                if (carrotSize == 5)
+                if (carrotSize == FertiliserSystem.maxStars)
                 {
                     carrotSprite = 2;
                 }
@@ -137,7 +137,7 @@ public class CarrotFarm : MonoBehaviour {
             }
             else if (timeSpan.TotalMinutes < 120)
             {
-                if (carrotSize == 5)
+                if (carrotSize == FertiliserSystem.maxStars)
                 {
                     carrotSprite = 3;
                 }
@@ -156,7 +156,7 @@ public class CarrotFarm : MonoBehaviour {
             else
             {
 
-                if (carrotSize == 5)
+                if (carrotSize == FertiliserSystem.maxStars)
                 {
                     carrotSprite = 4;
                 }

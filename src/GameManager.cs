@@ -179,7 +179,7 @@ public class GameManager : MonoBehaviour {
         }
         else // resuming
         {
-            LocalNotification.CancelNotification(666);
+            LocalNotification.CancelNotification(NotificationManager.forgotCarrotsId);
             LocalNotification.ClearNotifications();
             
             UIController.instance.TurnOffPages(true);
@@ -1278,7 +1278,7 @@ public class GameManager : MonoBehaviour {
         }
 
         
-        if (farm.carrotSize == 5)
+        if (farm.carrotSize == FertiliserSystem.maxStars)
         {
             UIController.instance.diaryManager.SaveDiary(51);
             UIController.instance.diaryManager.ShowNewDiaryEntry();

@@ -10,7 +10,7 @@ public class NotificationManager : MonoBehaviour {
 
     public const int farmId = 1;
     public const int dailyId = 2;
-    // GameManager cancels this one by number when the app comes back.
+    // GameManager cancels this one when the app comes back.
     public const int forgotCarrotsId = 666;
 
     // Minutes a carrot takes to grow (CarrotFarm.Ready).
