@@ -23,7 +23,7 @@ namespace Host
 
         public static Transform Canvas(string name = "Canvas")
         {
-            GameObject canvas = UI(name, null, UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f, UnityEngine.Screen.width, UnityEngine.Screen.height, typeof(Canvas));
+            GameObject canvas = UI(name, null, Screen.width / 2f, Screen.height / 2f, Screen.width, Screen.height, typeof(Canvas));
             return canvas.transform;
         }
 

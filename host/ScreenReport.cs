@@ -15,7 +15,7 @@ using UnityEngine.UI;
 
 namespace Host
 {
-    public static class Screen
+    public static class ScreenReport
     {
         public static string PathOf(GameObject go)
         {
@@ -47,7 +47,7 @@ namespace Host
 
         public static bool OnScreen(Vector2 p)
         {
-            return p.x >= 0 && p.x <= UnityEngine.Screen.width && p.y >= 0 && p.y <= UnityEngine.Screen.height;
+            return p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height;
         }
 
         static string F(float v) { return v.ToString("0.##", CultureInfo.InvariantCulture); }

@@ -53,7 +53,7 @@ namespace Host
                     case "pause": PlayerLoop.SetPaused(true); break;
                     case "resume": PlayerLoop.SetPaused(false); PlayerLoop.Frame(); break;
                     case "button": InspectorButton(words[1], words[2]); break;
-                    case "show": Say(words.Length > 1 ? Screen.ShowObject(rest) : Screen.Show()); break;
+                    case "show": Say(words.Length > 1 ? ScreenReport.ShowObject(rest) : ScreenReport.Show()); break;
                     case "quit": PlayerLoop.Quit(); Quit = true; break;
                     default: Say("unknown command: " + words[0]); break;
                 }
@@ -79,11 +79,11 @@ namespace Host
                 at = new Vector2(x, Number(args[1]));
             else
             {
-                GameObject go = Screen.FindActive(rest);
+                GameObject go = ScreenReport.FindActive(rest);
                 if (go == null) { Say("nothing active is named " + rest); return; }
-                at = Screen.ScreenPoint(go);
+                at = ScreenReport.ScreenPoint(go);
             }
-            if (!Screen.OnScreen(at))
+            if (!ScreenReport.OnScreen(at))
             {
                 Say(rest + " is off screen");
                 return;
@@ -124,7 +124,7 @@ namespace Host
 
         static T Control<T>(string path) where T : Selectable
         {
-            GameObject go = Screen.FindActive(path);
+            GameObject go = ScreenReport.FindActive(path);
             if (go == null) { Say("no active object at " + path); return null; }
             T control = go.GetComponent<T>();
             if (control == null) { Say(path + " has no " + typeof(T).Name); return null; }
@@ -135,14 +135,14 @@ namespace Host
         void Click(string path)
         {
             Button button = Control<Button>(path);
-            if (button != null) PressAndRelease(Screen.ScreenPoint(button.gameObject), button);
+            if (button != null) PressAndRelease(ScreenReport.ScreenPoint(button.gameObject), button);
         }
 
         void Hold(string path, float seconds)
         {
             Selectable control = Control<Selectable>(path);
             if (control == null) return;
-            Vector2 at = Screen.ScreenPoint(control.gameObject);
+            Vector2 at = ScreenReport.ScreenPoint(control.gameObject);
             control.OnPointerDown(new PointerEventData(EventSystem.current) { position = at });
             Input.SetPointer(at, true);
             PlayerLoop.Run(seconds);
@@ -178,7 +178,7 @@ namespace Host
 
         void InspectorButton(string path, string method)
         {
-            GameObject go = Screen.FindAny(path);
+            GameObject go = ScreenReport.FindAny(path);
             if (go == null) { Say("no object at " + path); return; }
             foreach (Component c in go.GetComponents<Component>())
             {

@@ -19,7 +19,7 @@ public class ShopTests
     static GameManager GM => Game.GM;
     static int Carrots => GM._save.carrots;
     static void First(GameManager.Save s, int item, int n) => s.inventoryItems.Insert(0, new GameManager.InventoryItem(GM._items[item]) { quantity = n });
-    static string Tap(InventorySlot slot) { Vector2 p = Host.Screen.ScreenPoint(slot.gameObject); return FormattableString.Invariant($"tap {p.x} {p.y}"); }
+    static string Tap(InventorySlot slot) { Vector2 p = Host.ScreenReport.ScreenPoint(slot.gameObject); return FormattableString.Invariant($"tap {p.x} {p.y}"); }
 
     [Fact]
     public void YoriOpensShopBuyThenSellFromInventory()

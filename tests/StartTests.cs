@@ -136,7 +136,7 @@ public class StartTests
         Assert.False(UIController.instance.gachaManager.gachaItems[1].collected);
         Assert.Equal(3, gm._save.diarySaves[0].diaryNumber);
         Assert.Equal(2, gm.daysPlayed);
-        ShopUIPage yori = (ShopUIPage)Screen.FindAny("Yori's Shop").GetComponent<UIPage>();
+        ShopUIPage yori = (ShopUIPage)ScreenReport.FindAny("Yori's Shop").GetComponent<UIPage>();
         yori.InitShop();
         Assert.Equal(new[] { 6, 0, 5 }, Array.ConvertAll(yori.stallItems, s => s.itemNumber));
     }

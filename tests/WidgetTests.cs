@@ -10,7 +10,7 @@ using Xunit;
 
 public class WidgetTests
 {
-    static GameObject At(string path) { return Host.Screen.FindAny(path); }
+    static GameObject At(string path) { return Host.ScreenReport.FindAny(path); }
 
     internal static Game Open(string menuButton)
     {

@@ -15,7 +15,7 @@ public class WorldTests
         return Game.Returning(s => { s._GameStartTime = At(hour); edit?.Invoke(s); }, At(hour));
     }
 
-    static GameObject Obj(string path) { return Host.Screen.FindAny(path); }
+    static GameObject Obj(string path) { return Host.ScreenReport.FindAny(path); }
     static float CamX { get { return Camera.main.transform.position.x; } }
 
     [Fact]
