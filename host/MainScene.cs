@@ -38,10 +38,10 @@ namespace Host
             ui = Make("UIController").AddComponent<UIController>();
             world = Make("World").transform;
             Camera cam = Scenes.MainCamera();
-            var camera = cam.gameObject.AddComponent<CameraManager>();
-            camera.thisCam = cam;
+            var cameraManager = cam.gameObject.AddComponent<CameraManager>();
+            cameraManager.thisCam = cam;
             gm = Make("GameManager").AddComponent<GameManager>();
-            gm.cameraManager = camera;
+            gm.cameraManager = cameraManager;
             BuildUI();
             BuildWorld(cam);
             BuildActivities();
@@ -126,8 +126,8 @@ namespace Host
             // Travel and debug bar
             GameObject travel = UI("Travel", canvas, 0, -880, 1080, 120);
             string[] places = { "Home", "Town", "City", "Mall", "Hotel", "Train" };
-            UnityAction[] go = { gm.ToHome, gm.ToTown, gm.ToCity, gm.ToMall, gm.ToHotel, gm.ToTrain };
-            for (int i = 0; i < places.Length; i++) Button("To" + places[i], travel.transform, -450 + 180 * i, 0, go[i], places[i], 170, 100);
+            UnityAction[] travelActions = { gm.ToHome, gm.ToTown, gm.ToCity, gm.ToMall, gm.ToHotel, gm.ToTrain };
+            for (int i = 0; i < places.Length; i++) Button("To" + places[i], travel.transform, -450 + 180 * i, 0, travelActions[i], places[i], 170, 100);
 
             // Coins
             GameObject coins = UI("Coins", canvas, 380, 880, 300, 100);
@@ -544,10 +544,10 @@ namespace Host
         void BuildWorld(Camera cam)
         {
             gm._items = Items();
-            CameraManager camera = gm.cameraManager;
-            camera.borders = Places.Select(p => new CameraManager.LocationBorders { subLocation = p.Key, minX = p.Value.min, maxX = p.Value.max }).ToArray();
+            CameraManager cameraManager = gm.cameraManager;
+            cameraManager.borders = Places.Select(p => new CameraManager.LocationBorders { subLocation = p.Key, minX = p.Value.min, maxX = p.Value.max }).ToArray();
             // Inside a train the camera is pinned at the carriage's centre.
-            for (int i = 0; i < camera.borders.Length; i++) if (camera.borders[i].subLocation.ToString().EndsWith("TrainIn") || camera.borders[i].subLocation.ToString().EndsWith("TrainOut")) { camera.borders[i].fixedPosition = true; camera.borders[i].minX = Centre(camera.borders[i].subLocation); }
+            for (int i = 0; i < cameraManager.borders.Length; i++) if (cameraManager.borders[i].subLocation.ToString().EndsWith("TrainIn") || cameraManager.borders[i].subLocation.ToString().EndsWith("TrainOut")) { cameraManager.borders[i].fixedPosition = true; cameraManager.borders[i].minX = Centre(cameraManager.borders[i].subLocation); }
 
             // Sky and lights
             gm.skySprites = new[] { Sprite("sky-day"), Sprite("sky-night"), Sprite("purple-day"), Sprite("purple-night") };
@@ -671,9 +671,9 @@ namespace Host
             fertiliser.count = Label("FertiliserCount", canvas, 300, -500, "0", 100, 60);
             Animator anim = farmObject.GetComponent<Animator>();
             fertiliser.tsukiAnimator = anim;
-            var clip = farmObject.GetComponent<TsukiFertilise>();
-            anim.AddClipEvent("Fertilise", null, 0.3f, clip.FocusOnCarrot);
-            anim.AddClipEvent("Fertilise", null, 1.5f, clip.Fertilise);
+            var fertilise = farmObject.GetComponent<TsukiFertilise>();
+            anim.AddClipEvent("Fertilise", null, 0.3f, fertilise.FocusOnCarrot);
+            anim.AddClipEvent("Fertilise", null, 1.5f, fertilise.Fertilise);
             anim.AddClipEvent("Fertilise", null, 1.5f, () => farm.starsGroup.alpha = 1);
         }
 
@@ -871,9 +871,9 @@ namespace Host
             clerk.endDialogueYesEvent.AddPersistentCall(cityShop, "OpenDelay");
             Dialogue clerkNpc = Npc("Clerk", activityObjects[131].transform, -2, true, Talk(Type_.casual, Band.Stranger, new[] { "Clerk: Welcome to the mall!" }), clerk,
                 Talk(Type_.nonrollable, Band.All, new[] { "Clerk: Anything else?" }));
-            var item = clerkNpc.gameObject.AddComponent<ItemSleepModifier>();
-            item.itemsRequired = new int[0];
-            clerkNpc.GetComponent<CubicleSleepTime>().modifiers = new SleepTimeModifier[] { item };
+            var itemModifier = clerkNpc.gameObject.AddComponent<ItemSleepModifier>();
+            itemModifier.itemsRequired = new int[0];
+            clerkNpc.GetComponent<CubicleSleepTime>().modifiers = new SleepTimeModifier[] { itemModifier };
             ShopUIPage kiosk = pages.OfType<ShopUIPage>().First(p => p.name == "Station Kiosk");
             var kioskTalk = Talk(Type_.casual, Band.All, new[] { "Keeper: Snacks for the trip?" }, "Yes", "No");
             kioskTalk.endDialogueYesEvent.AddPersistentCall(kiosk, "OpenDelay");

@@ -175,7 +175,7 @@ namespace UnityEngine
             if (value is Object o) return map.TryGetValue(o, out object mapped) ? mapped : o;
             Type t = value.GetType();
             if (t.IsPrimitive || t.IsEnum || value is string || value is DateTime || value is TimeSpan || value is Type) return value;
-            if (map.TryGetValue(value, out object done)) return done;
+            if (map.TryGetValue(value, out object copied)) return copied;
             if (value is Delegate d)
             {
                 Delegate result = null;
