@@ -145,7 +145,7 @@ namespace Host
             Transform menu = ui.menuGroup.transform;
 
             UIPage options = Page<UIPage>("Options");
-            UIPage cash = Page<CashShopUIPage>("Cash Shop");
+            CashShopUIPage cash = Page<CashShopUIPage>("Cash Shop");
             DiaryPage diary = BuildDiary();
             GachaponManager gacha = BuildGacha();
             ui.optionsBtn = Button("OptionsButton", menu, 0, 0, options.OpenDelay, "Options", 150, 150);
@@ -162,7 +162,7 @@ namespace Host
             ui.backButton = Button("BackButton", canvas, -460, -760, () => ui.TurnOffPages(), "Back", 140, 100);
 
             BuildOptions(options);
-            BuildCashShop((CashShopUIPage)cash);
+            BuildCashShop(cash);
             BuildInventory();
             BuildBag();
             BuildShops();
@@ -571,8 +571,7 @@ namespace Host
             gm._carrotpos = World("CarrotPouch", cam.transform, 2.3f, 4.3f);
             gm._carrotpos.transform.localPosition = new Vector3(2.3f, 4.3f, 10);
             gm._carrotpos.tag = "carrotPos";
-            GameObject carrot = Make("FlyingCarrot", null, typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(CarrotMovement)).AsPrefab();
-            gm._carrot = carrot;
+            gm._carrot = Make("FlyingCarrot", null, typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(CarrotMovement)).AsPrefab();
             gm._heart = World("Hearts", world, 0, 0, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
             GameObject dust = Make("Dust", null, typeof(SpriteRenderer), typeof(DestroyThis)).AsPrefab();
             dust.GetComponent<DestroyThis>().destroyTime = 0.5f;

@@ -23,8 +23,7 @@ namespace Host
 
         public static Transform Canvas(string name = "Canvas")
         {
-            GameObject canvas = UI(name, null, Screen.width / 2f, Screen.height / 2f, Screen.width, Screen.height, typeof(Canvas));
-            return canvas.transform;
+            return UI(name, null, Screen.width / 2f, Screen.height / 2f, Screen.width, Screen.height, typeof(Canvas)).transform;
         }
 
         public static Camera MainCamera()

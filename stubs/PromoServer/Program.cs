@@ -69,8 +69,7 @@ namespace PromoServer
                         return;
                     }
                     // Read the headers up to the blank line; a GET has no body.
-                    string header;
-                    while (!string.IsNullOrEmpty(header = reader.ReadLine()))
+                    while (!string.IsNullOrEmpty(reader.ReadLine()))
                     {
                     }
 
