@@ -172,9 +172,9 @@ namespace Host
             BuildPopups();
 
             // Black-out screen over everything
-            ui._screen = Picture("BlackOut", canvas, 0, 0, 1080, 1920);
+            ui._screen = Picture("BlackOut", canvas, 0, 0, Screen.width, Screen.height);
             ui._screen.color = Color.clear;
-            GameObject promo = UI("PromoLoading", canvas, 0, 0, 1080, 1920, typeof(CanvasGroup));
+            GameObject promo = UI("PromoLoading", canvas, 0, 0, Screen.width, Screen.height, typeof(CanvasGroup));
             ui.promoLoadingScreen = promo.GetComponent<CanvasGroup>();
             ui.promoLoadingScreen.alpha = 0;
             ui.promoLoadingScreen.blocksRaycasts = ui.promoLoadingScreen.interactable = false;
@@ -418,7 +418,7 @@ namespace Host
 
         void BuildPopups()
         {
-            GameObject help = UI("Help", canvas, 0, 0, 1080, 1920, typeof(CanvasGroup), typeof(HelpPage));
+            GameObject help = UI("Help", canvas, 0, 0, Screen.width, Screen.height, typeof(CanvasGroup), typeof(HelpPage));
             var page = help.GetComponent<HelpPage>();
             page.group = help.GetComponent<CanvasGroup>();
             page.group.alpha = 0;
@@ -650,7 +650,7 @@ namespace Host
             timer.GetComponent<Text>().raycastTarget = false;
             farm.carrotTimer = timer.GetComponent<JuicedText>();
             farm.starsGroup = UI("Stars", bar.transform, 0, -30, 300, 40, typeof(CanvasGroup)).GetComponent<CanvasGroup>();
-            farm.stars = Enumerable.Range(0, 5).Select(i => Picture("Star" + i, farm.starsGroup.transform, -100 + 50 * i, 0, 40, 40)).ToArray();
+            farm.stars = Enumerable.Range(0, FertiliserSystem.maxStars).Select(i => Picture("Star" + i, farm.starsGroup.transform, -100 + 50 * i, 0, 40, 40)).ToArray();
             GameObject hint = Picture("TapHint", bar.transform, 0, 90, 60, 60).gameObject;
             hint.SetActive(false);
             var timed = bar.GetComponent<TimedWorldItemEvent>();

@@ -40,7 +40,7 @@ namespace Host
             Transform canvas = Canvas();
             var loading = Make("LoadingScreen").AddComponent<LoadingScreenController>();
             loading.SceneName = Main;
-            loading.background = UI("Background", canvas, 0, 0, 1080, 1920, typeof(RawImage)).GetComponent<RawImage>();
+            loading.background = UI("Background", canvas, 0, 0, Screen.width, Screen.height, typeof(RawImage)).GetComponent<RawImage>();
             GameObject bar = UI("LoadingBar", canvas, 0, -700, 800, 60, typeof(CanvasGroup));
             loading.loadingBar = bar.GetComponent<CanvasGroup>();
             loading.loadingSlider = UI("Slider", bar.transform, 0, 0, 800, 60, typeof(Slider)).GetComponent<Slider>();
@@ -60,13 +60,13 @@ namespace Host
             loading.bgTextures = new[] { new Texture2D(8, 8) { name = "pattern-dots" }, new Texture2D(8, 8) { name = "pattern-stripes" } };
             loading.bgColors = new[] { new Color(1f, 0.8f, 0.6f), new Color(0.6f, 0.8f, 1f), new Color(0.8f, 1f, 0.7f) };
 
-            GameObject intro = UI("Intro", canvas, 0, 0, 1080, 1920, typeof(CanvasGroup), typeof(IntroPage));
+            GameObject intro = UI("Intro", canvas, 0, 0, Screen.width, Screen.height, typeof(CanvasGroup), typeof(IntroPage));
             var page = intro.GetComponent<IntroPage>();
             page.group = intro.GetComponent<CanvasGroup>();
             page.group.alpha = 0;
             page.graphic = Picture("IntroGraphic", intro.transform, 0, 200, 600, 600);
             page.loadController = loading;
-            var pattern = UI("IntroPattern", intro.transform, 0, 0, 1080, 1920, typeof(ScrollingRawImage)).GetComponent<ScrollingRawImage>();
+            var pattern = UI("IntroPattern", intro.transform, 0, 0, Screen.width, Screen.height, typeof(ScrollingRawImage)).GetComponent<ScrollingRawImage>();
             pattern.raycastTarget = false;
             pattern.scrollDirection = new Vector2(1, -1);
             loading.intro = page;
