@@ -1,5 +1,5 @@
-// Stand-in for the Unity Analytics service (UnityEngine.Analytics.AnalyticsEvent): records each event, with
-// Unity's standard event and parameter names, in a readable list and prints it.
+// Stand-in for the Unity Analytics service (UnityEngine.Analytics.AnalyticsEvent): prints each event, with
+// Unity's standard event and parameter names.
 using System.Collections.Generic;
 using System.Linq;
 
