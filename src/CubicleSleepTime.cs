@@ -261,11 +261,11 @@ public class CubicleSleepTime : MonoBehaviour
             {
                 if (string.Equals(GameManager.instance._save.savedSleep[i].name, transform.name))
                 {
-                    var result = GameManager.CurrentTime.Subtract(GameManager.instance._save.savedSleep[i].timeDone);
-                    print(transform.name + ": " + result.TotalMinutes);
+                    var elapsed = GameManager.CurrentTime.Subtract(GameManager.instance._save.savedSleep[i].timeDone);
+                    print(transform.name + ": " + elapsed.TotalMinutes);
                     // Example: with retryMinutes 60, an entry 61 minutes old is removed and true
                     // is returned, while one exactly 60 minutes old still returns false.
-                    if (result.TotalMinutes > retryMinutes)
+                    if (elapsed.TotalMinutes > retryMinutes)
                     {
                         GameManager.instance._save.savedSleep.RemoveAt(i);
                         return true;
