@@ -199,15 +199,17 @@ public class WorldTests
         game.Do("click Canvas/Travel/ToCity", "wait 2");
         var animals = Game.GM.cityAnimals.spawnedAnimals;
         Assert.Equal(8, animals.Select(a => a.name).Distinct().Count());
+        // An animal may stand one frame's step (under 0.05) past a bound before it turns.
+        const float step = 0.05f;
         foreach (var a in animals)
         {
             Assert.Equal(-4.328f, a.transform.position.y, 3);
-            Assert.InRange(a.transform.position.x, -162f, -139.8f);
+            Assert.InRange(a.transform.position.x, -162f - step, -139.813f + step);
         }
         game.Do("click Canvas/Travel/ToMall", "wait 2");
         foreach (var a in animals)
         {
-            Assert.InRange(a.transform.position.x, -221f, -212f);
+            Assert.InRange(a.transform.position.x, -221f - step, -212f + step);
             Assert.Contains(Math.Round(a.transform.position.y, 3), new[] { -2.252, -4.192 });
         }
         // At a bound the animal turns and rests 5-11 s before walking on.
